@@ -1,0 +1,8 @@
+using System;
+
+[Serializable()]
+public class ChallengeResult {
+	public int index;
+	public RankEnum rank;
+	public float time;
+}

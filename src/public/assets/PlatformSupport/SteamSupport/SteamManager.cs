@@ -1,0 +1,6 @@
+using UnityEngine;
+#if UNITY_STANDALONE_WIN
+using Steamworks;
+#endif
+
+class SteamManager : MonoBehaviour {}

@@ -1,0 +1,9 @@
+using System.Collections;
+using UnityEngine;
+
+public class StandaloneNetworkServices : MonoBehaviour, NetworkServicesImpl {
+
+    public IEnumerator Initialize() {
+        yield return null;
+    }
+}
