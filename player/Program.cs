@@ -1,0 +1,93 @@
+// The start: builds the first scene (MainMenu unless named) and runs frames, reading typed commands from standard input.
+using System;
+using System.Globalization;
+using Rewired;
+using UnityEngine;
+
+public static class Program
+{
+	const int FramesAfterCommand = 5;
+
+	public static int Main(string[] args)
+	{
+		Scenes.Register();
+		Host.Boot(args.Length > 0 ? args[0] : "MainMenu");
+		Host.RunFrames(FramesAfterCommand);
+		string line;
+		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			if (!Run(line.Trim()))
+				break;
+		}
+		return 0;
+	}
+
+	// One typed command; false ends the program.
+	public static bool Run(string command)
+	{
+		string[] w = command.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0)
+			return true;
+		int player;
+		switch (w[0])
+		{
+		case "quit":
+			return false;
+		case "show":
+			Show();
+			return true;
+		case "wait":
+			Host.RunSeconds(float.Parse(w[1], CultureInfo.InvariantCulture));
+			return true;
+		case "log":
+			Host.LogAudio = w.Length > 2 && w[2] == "on";
+			return true;
+		case "hold":
+		case "release":
+			if (w.Length < 3 || !int.TryParse(w[1], out player))
+				break;
+			Device(player).SetButton(w[2], w[0] == "hold");
+			Host.RunFrames(FramesAfterCommand);
+			return true;
+		default:
+			if (!int.TryParse(w[0], out player) || w.Length < 2)
+				break;
+			if (w.Length > 2)
+			{
+				Device(player).SetAxis(w[1], float.Parse(w[2], CultureInfo.InvariantCulture));
+			}
+			else
+			{
+				Device(player).SetButton(w[1], true);
+				Host.Step();
+				Device(player).SetButton(w[1], false);
+			}
+			Host.RunFrames(FramesAfterCommand);
+			return true;
+		}
+		Console.WriteLine("Commands: '1 MenuConfirm', '1 MoveX 1', 'hold 1 BasicFire', 'release 1 BasicFire', 'wait 2.5', 'show', 'log audio on|off', 'quit'.");
+		return true;
+	}
+
+	// Player 1-4 are Rewired players 0-3; 0 is the system player.
+	static Player Device(int player)
+	{
+		return player == 0 ? ReInput.players.SystemPlayer : ReInput.players.GetPlayer(player - 1);
+	}
+
+	// The loaded scene, every active text and every active sprite object with its position.
+	public static void Show()
+	{
+		Console.WriteLine("scene " + Application.loadedLevelName);
+		foreach (GameObject go in Host.SceneObjects())
+		{
+			if (!go.activeInHierarchy)
+				continue;
+			TextMesh text = go.GetComponent<TextMesh>();
+			if (text != null && !string.IsNullOrEmpty(text.text))
+				Console.WriteLine("text \"" + text.text.Replace("\n", "\\n") + "\"");
+			if (go.GetComponent<SpriteRenderer>() != null)
+				Console.WriteLine("sprite " + go.name + " " + go.transform.position);
+		}
+	}
+}
