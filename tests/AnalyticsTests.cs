@@ -14,6 +14,7 @@ public class AnalyticsTests
 		Console.SetOut(output);
 		try
 		{
+			AnalyticsData.ResumeSubmitData();
 			AnalyticsData.Trace(AnalyticsData.GameDetails.Players_Quantity.ToString(), 3);
 		}
 		finally

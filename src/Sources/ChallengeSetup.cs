@@ -483,6 +483,41 @@ public class ChallengeSetup : MonoBehaviour
 
     }
 
+    /// <summary>
+    /// Places the element (prefab, position, ID) after the summon effect, then posts ElementPlaced.
+    /// </summary>
+    IEnumerator PlacingElement ( object param )
+    {
+        Hashtable data = ( ( NotificationCenter.Notification )param ).data;
+        Vector2 position = ( Vector2 )data["Position"];
+        float rotation = data.Contains( "rotation" ) ? ( float )data["rotation"] : 0;
+
+        Destroy( ( GameObject )Instantiate( summonFX, position, Quaternion.identity ), 2 );
+        yield return new WaitForSeconds( 0.5f );
+
+        GameObject element = ( GameObject )Instantiate( Resources.Load( data["Prefab"].ToString(), typeof( GameObject ) ), position, Quaternion.Euler( Vector3.forward * rotation ) );
+        ChallengeEventCaster caster = element.GetComponent<ChallengeEventCaster>();
+        if ( caster == null )
+        {
+            caster = element.AddComponent<ChallengeEventCaster>();
+        }
+        caster.ID = data["ID"].ToString();
+        caster.Init();
+
+        Rigidbody2D tmpRigid = element.GetComponent<Rigidbody2D>();
+        if ( tmpRigid != null && data.Contains( "IsKinematic" ) )
+        {
+            tmpRigid.isKinematic = ( bool )data["IsKinematic"];
+        }
+
+        foreach ( CustomPropertyDetail foo in ( List<CustomPropertyDetail> )data["customProperties"] )
+        {
+            GameUtils.SetFieldValue( element.GetComponentInChildren( Assembly.GetExecutingAssembly().GetType( foo.className ) ), foo.valueName, foo.value, foo.valueType );
+        }
+
+        NotificationCenter.DefaultCenter.PostNotification( this, ChallengeEventTypeEnum.ElementPlaced.ToString(), data );
+    }
+
     void UpdateElement ( object param )
     {
         Hashtable data = ( ( NotificationCenter.Notification )param ).data;
@@ -812,9 +847,9 @@ public class ChallengeSetup : MonoBehaviour
         //---------------------------
         Color usrColor = ( Color )typeof( Registry ).GetField( "color0" + ( playerIndex + 1 ) ).GetValue( null );
         TrailRenderer[] spawnChilds = GameObject.Find( "SpawnPoint_Player" + ( playerIndex + 1 ) ).GetComponentsInChildren<TrailRenderer>();
-        foreach ( TrailRenderer foo in spawnChilds )
+        foreach ( TrailRenderer trail in spawnChilds )
         {
-            foo.material.SetColor( "_TintColor", usrColor );
+            trail.material.SetColor( "_TintColor", usrColor );
         }
 
         //----------------------

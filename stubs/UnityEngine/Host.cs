@@ -120,6 +120,8 @@ namespace UnityEngine
 		{
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
+				if (!a.GetReferencedAssemblies().Any(n => n.Name == typeof(Host).Assembly.GetName().Name))
+					continue;
 				Type[] types;
 				try { types = a.GetTypes(); } catch (ReflectionTypeLoadException) { continue; }
 				foreach (Type t in types)
@@ -559,6 +561,8 @@ namespace UnityEngine
 			loadedLevel = "";
 			fixedAccumulator = 0f;
 			QuitRequested = false;
+			booted = false;
+			initialized.Clear();
 			Errors.Clear();
 			Time.Reset();
 			Physics2D.Reset();

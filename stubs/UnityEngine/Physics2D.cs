@@ -216,8 +216,8 @@ namespace UnityEngine
 						Vector2 point = a.Center + n * a.Radius;
 						messages.Add(() =>
 						{
-							Send(a, ba, "OnCollisionEnter2D", new Collision2D { collider = b, gameObject = b.gameObject, relativeVelocity = vb - va, contacts = new ContactPoint2D[] { new ContactPoint2D { point = point } } });
-							Send(b, bb, "OnCollisionEnter2D", new Collision2D { collider = a, gameObject = a.gameObject, relativeVelocity = va - vb, contacts = new ContactPoint2D[] { new ContactPoint2D { point = point } } });
+							Send(a, ba, "OnCollisionEnter2D", new Collision2D { collider = b, gameObject = bb != null ? bb.gameObject : b.gameObject, relativeVelocity = vb - va, contacts = new ContactPoint2D[] { new ContactPoint2D { point = point } } });
+							Send(b, bb, "OnCollisionEnter2D", new Collision2D { collider = a, gameObject = ba != null ? ba.gameObject : a.gameObject, relativeVelocity = va - vb, contacts = new ContactPoint2D[] { new ContactPoint2D { point = point } } });
 						});
 					}
 				}

@@ -150,6 +150,10 @@ namespace UnityEngine
 		public void SetTextureScale(string name, Vector2 scale)
 		{
 		}
+
+		public void SetTextureOffset(string name, Vector2 offset)
+		{
+		}
 	}
 
 	public sealed class MaterialPropertyBlock

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Structures;
+using static Structures;
 
 public class AchivementPopupCtrl : MonoBehaviour
 {

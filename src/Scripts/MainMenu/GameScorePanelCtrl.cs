@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class GameScorePanelCtrl : MonoBehaviour {
 
 	public bool isBot = false;
-	public ISWBPlayer playerNumber = ISWBPlayer.Player1;
+	public ISWBPlayer playerNumber = ISWBPlayer.P01;
 	public scoreGamePanelStates state = scoreGamePanelStates.Off;
 
 	public enum scoreGamePanelStates {

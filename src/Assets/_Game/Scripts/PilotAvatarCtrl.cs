@@ -22,7 +22,7 @@ public class PilotAvatarCtrl : MonoBehaviour {
 		
 		playerNum = _playerNum;
 		color = (Color) typeof(Registry).GetField("color0" + playerNum).GetValue(null);
-		GetComponent<SpriteRenderer>().color = (Color) typeof(Registry).GetField("color0" + playerNum + "alt").GetValue(null);
+		GetComponent<SpriteRenderer>().color = (Color) typeof(Registry).GetField("color0" + playerNum + "_2").GetValue(null);
 		GameUtils.ColorizeSprite(this.gameObject, color, true, "Colorizable");
 		for (int i = 0; i < eyes.Length; i++) {
 			eyes[i].SetActive(playerNum -1 == i);

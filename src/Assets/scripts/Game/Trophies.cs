@@ -211,10 +211,10 @@ public class Trophies : MonoBehaviour {
 		bool allRank0 = true;
 
 		foreach (SoloModeChallengeData.Challenge challenge in data.challenges) {
-			if (challenge.Rank >= SoloModeChallengeData.ChallengeRank.Rank6) {
+			if (challenge.Rank >= RankEnum.F) {
 				return;
 			}
-			if (challenge.Rank != SoloModeChallengeData.ChallengeRank.Rank0) {
+			if (challenge.Rank != RankEnum.S) {
 				allRank0 = false;
 			}
 		}
@@ -274,7 +274,7 @@ public class Trophies : MonoBehaviour {
                 case 17:
                 case 20:
                 case 21:
-                    if (challenge.Rank > SoloModeChallengeData.ChallengeRank.Rank5)
+                    if (challenge.Rank > RankEnum.E)
                         return; // not complete
                     break;
             }
@@ -295,7 +295,7 @@ public class Trophies : MonoBehaviour {
                 case 14:
                 case 16:
                 case 19:
-                    if (challenge.Rank > SoloModeChallengeData.ChallengeRank.Rank5)
+                    if (challenge.Rank > RankEnum.E)
                         return; // not complete
                     break;
             }

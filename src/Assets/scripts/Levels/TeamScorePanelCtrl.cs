@@ -1,6 +1,6 @@
 using UnityEngine;
 using Rewired;
-using Structures;
+using static Structures;
 
 public class TeamScorePanelCtrl : MonoBehaviour
 {

@@ -256,7 +256,7 @@ public class EndGameStatPanelCtrl : MonoBehaviour
                 team2BG.SetActive(false);
                 team2DetailBG.SetActive(false);
 
-                if (Registry.tournament.gameMode == Structures.GameMode.DMCC)
+                if (Registry.tournament.gameMode == Structures.GameMode.FreeForAll)
                 {
                     nomalBG.SetActive(true);
                     gTeam1BG.SetActive(false);
@@ -372,7 +372,7 @@ public class EndGameStatPanelCtrl : MonoBehaviour
                 gTeam1BG.SetActive(false);
                 gTeam2BG.SetActive(false);
 
-                if (Registry.tournament.gameMode == Structures.GameMode.DMCC)
+                if (Registry.tournament.gameMode == Structures.GameMode.FreeForAll)
                 {
                     team1BG.SetActive(false);
                     team1DetailBG.SetActive(false);

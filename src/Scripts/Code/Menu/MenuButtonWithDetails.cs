@@ -130,7 +130,7 @@ public class MenuButtonWithDetails : MenuButton
                     Registry.tournament.winType = Structures.WinType.Champion;
                     Registry.tournament.playerMatchStats = new Structures.PlayerMatchStats[4];
                     Registry.tournament.finalMatch = false;
-                    Registry.tournament.gameMode = detailsCtrl[0].BoolValue ? Structures.GameMode.CTF : Structures.GameMode.FFA;
+                    Registry.tournament.gameMode = detailsCtrl[0].BoolValue ? Structures.GameMode.TeamDeathMatch : Structures.GameMode.FreeForAll;
                     Registry.playerShips = null;
 
 					sceneToLoad = "ShipSelector";
@@ -147,7 +147,7 @@ public class MenuButtonWithDetails : MenuButton
 					Registry.tournament.winType = Structures.WinType.Tournament;
 					Registry.tournament.playerMatchStats = new Structures.PlayerMatchStats[4];
                     Registry.tournament.finalMatch = false;
-                    Registry.tournament.gameMode = detailsCtrl[0].BoolValue ? Structures.GameMode.CTF : Structures.GameMode.FFA;
+                    Registry.tournament.gameMode = detailsCtrl[0].BoolValue ? Structures.GameMode.TeamDeathMatch : Structures.GameMode.FreeForAll;
 
                     Registry.playerShips = null;
 
@@ -187,7 +187,7 @@ public class MenuButtonWithDetails : MenuButton
 					Registry.tournament.randomRespawn = detailsCtrl[3].BoolValue;
                     Registry.tournament.playerMatchStats = new Structures.PlayerMatchStats[4];
                     Registry.tournament.finalMatch = false;
-                    Registry.tournament.gameMode = detailsCtrl[0].BoolValue ? Structures.GameMode.CTF : Structures.GameMode.FFA;
+                    Registry.tournament.gameMode = detailsCtrl[0].BoolValue ? Structures.GameMode.TeamDeathMatch : Structures.GameMode.FreeForAll;
                     Registry.playerShips = null;
 
 					sceneToLoad = "ShipSelector";

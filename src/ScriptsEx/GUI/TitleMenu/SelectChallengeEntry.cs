@@ -32,7 +32,7 @@ public class SelectChallengeEntry : MonoBehaviour
         rank = challenge.Rank;
         available = challenge.Available;
         indexLabel.text = IndexLabel;
-        if (rank < RankEnum.NoRank)
+        if (rank < RankEnum.None)
         {
             rankIcon.sprite = ctrl.smallRankSprites[(int)rank];
         }

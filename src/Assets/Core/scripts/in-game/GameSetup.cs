@@ -487,7 +487,7 @@ public class GameSetup : MonoBehaviour
 
             if (Registry.tournament.gameMode == Structures.GameMode.TeamDeathMatch)
             {
-                newShip.GetComponent<PlayerInputCtrl>().teamID = (Registry.tournament.team1.Contains(playerIndex + 1) ? Structures.TeamEnum.Team_1 : Structures.TeamEnum.Team_2);
+                newShip.GetComponent<PlayerInputCtrl>().teamID = (Registry.tournament.team1.Contains(playerIndex + 1) ? Structures.TeamEnum.Orange : Structures.TeamEnum.Blue);
             }
             if (Registry.tournament.winType == Structures.WinType.Gladiator && firstPlace)
             {
@@ -531,7 +531,7 @@ public class GameSetup : MonoBehaviour
             shieldFx.layer = newShip.layer;
             newShip.GetComponent<PlayerInputCtrl>().shieldFX = shieldFx;
 
-            List<GameObject> thrustPlaces = newShip.FindTaggedChilds("Thrust");
+            GameObject[] thrustPlaces = newShip.FindTaggedChilds("Thrust");
 
             foreach (GameObject place in thrustPlaces)
             {
@@ -848,7 +848,7 @@ public class GameSetup : MonoBehaviour
                                 if (Registry.tournament.finalMatch && Registry.tournament.winType != Structures.WinType.Gladiator)
                                 {
                                     winnerPopup.gameObject.SetActive(true);
-                                    winnerPopup.ShowTeam(aliveShipIndex2 == 0 ? Structures.TeamEnum.Team_1 : Structures.TeamEnum.Team_2);
+                                    winnerPopup.ShowTeam(aliveShipIndex2 == 0 ? Structures.TeamEnum.Orange : Structures.TeamEnum.Blue);
                                 }
                                 else
                                 {
@@ -880,6 +880,7 @@ public class GameSetup : MonoBehaviour
                     if (alivePlayers == 0)
                     {
                         gameOver = true;
+                        Registry.tournament.lastMatchSurvivor = new List<int>();
                         matchOverPopup.gameObject.SetActive(true);
                         matchOverPopup.Show();
                         Invoke("GotoMainMenu", 6f);

@@ -263,7 +263,7 @@ public class GameScoreSceneCtrl : MonoBehaviour
                                         drawGame = true;
                                         panels[podium[i].playerIndex].ShowWinner(PilotAvatarManager.Expression.win);
                                     } else {
-                                        panels[podium[i].playerIndex].ShowWinner(i == 1 ? PilotAvatarManager.Expression.neutral : PilotAvatarManager.Expression.lose);
+                                        panels[podium[i].playerIndex].ShowWinner(i == 1 ? PilotAvatarManager.Expression.neutro : PilotAvatarManager.Expression.lose);
                                         winnerIndexes.Add(podium[i].playerIndex);
                                     }
                                 }
@@ -273,7 +273,7 @@ public class GameScoreSceneCtrl : MonoBehaviour
                                         drawGame = true;
                                         panels[podium[i].playerIndex].ShowWinner(PilotAvatarManager.Expression.win);
                                     } else {
-                                        panels[podium[i].playerIndex].ShowWinner(i == 1 ? PilotAvatarManager.Expression.pity : i == 2 ? PilotAvatarManager.Expression.neutral : PilotAvatarManager.Expression.lose);
+                                        panels[podium[i].playerIndex].ShowWinner(i == 1 ? PilotAvatarManager.Expression.sad : i == 2 ? PilotAvatarManager.Expression.neutro : PilotAvatarManager.Expression.lose);
                                         winnerIndexes.Add(podium[i].playerIndex);
                                     }
                                 }
@@ -331,7 +331,7 @@ public class GameScoreSceneCtrl : MonoBehaviour
 
                 canStart = true;
                 foreach (GameScorePanelCtrl panel in panels) {
-                    if (panel.state != GameScorePanelCtrl.scoreGamePanelStates.Ready && panel.state != GameScorePanelCtrl.scoreGamePanelStates.Close) {
+                    if (panel.state != GameScorePanelCtrl.scoreGamePanelStates.Ready && panel.state != GameScorePanelCtrl.scoreGamePanelStates.Off) {
                         canStart = false;
                         break;
                     }

@@ -241,7 +241,7 @@ public class MainMenuCtrl : MonoBehaviour
                         Registry.tournament.playerMatchStats = new Structures.PlayerMatchStats[4];
                         Registry.tournament.enemies = enemiesNum;
 						Registry.tournament.finalMatch = false;
-                        Registry.tournament.gameMode = teamModeEnable == false ? Structures.GameMode.FreeForAll : Structures.GameMode.Team;
+                        Registry.tournament.gameMode = teamModeEnable == false ? Structures.GameMode.FreeForAll : Structures.GameMode.TeamDeathMatch;
 	                    
                         Registry.playerShips = null;
                         AnalyticsData.Trace(AnalyticsData.GameDetails.New_Game.ToString() + ":" + Registry.tournament.winType.ToString() + ":" + Registry.tournament.matchs.ToString());

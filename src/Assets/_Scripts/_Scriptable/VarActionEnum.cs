@@ -1,0 +1,6 @@
+public enum VarActionEnum
+{
+	Set,
+	Add,
+	Sub
+}

@@ -1,0 +1,6 @@
+public enum VarMatchEnum
+{
+	Equal,
+	Greater,
+	Lesser
+}

@@ -1,0 +1,6 @@
+public enum Faction
+{
+	None,
+	Players,
+	Aliens
+}

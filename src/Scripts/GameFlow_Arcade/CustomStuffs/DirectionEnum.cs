@@ -1,0 +1,8 @@
+public enum DirectionEnum
+{
+	None,
+	Right,
+	Left,
+	Up,
+	Down
+}
