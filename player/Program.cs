@@ -84,9 +84,12 @@ public static class Program
 			if (!go.activeInHierarchy)
 				continue;
 			TextMesh text = go.GetComponent<TextMesh>();
+			Renderer renderer = go.GetComponent<Renderer>();
+			if (renderer != null && !renderer.enabled)
+				continue;
 			if (text != null && !string.IsNullOrEmpty(text.text))
 				Console.WriteLine("text \"" + text.text.Replace("\n", "\\n") + "\"");
-			if (go.GetComponent<SpriteRenderer>() != null)
+			if (renderer is SpriteRenderer)
 				Console.WriteLine("sprite " + go.name + " " + go.transform.position);
 		}
 	}

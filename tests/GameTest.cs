@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 // Starts the game as the player does, through the player's own scene table and typed commands; no state is kept
@@ -7,13 +9,19 @@ using UnityEngine;
 public abstract class GameTest : IDisposable
 {
 	static bool registered;
+	// Registry as the program starts with it, taken before any test changes it.
+	static Dictionary<FieldInfo, object> registryAtStart = new Dictionary<FieldInfo, object>();
 	protected string saveFolder = Path.Combine(Path.GetTempPath(), "iswb-tests", Guid.NewGuid().ToString("N"));
 
 	protected void StartGame(string scene)
 	{
 		Host.Reset();
 		Rewired.ReInput.Reset();
-		typeof(Registry).TypeInitializer.Invoke(null, null);
+		if (registryAtStart.Count == 0)
+			foreach (FieldInfo f in typeof(Registry).GetFields(BindingFlags.Static | BindingFlags.Public))
+				registryAtStart[f] = Copy(f.GetValue(null));
+		foreach (KeyValuePair<FieldInfo, object> start in registryAtStart)
+			start.Key.SetValue(null, Copy(start.Value));
 		Host.PersistentDataPath = saveFolder;
 		if (!registered)
 		{
@@ -29,6 +37,24 @@ public abstract class GameTest : IDisposable
 	{
 		foreach (string c in commands)
 			Program.Run(c);
+	}
+
+	static object Copy(object o)
+	{
+		if (o == null || o is string || o is Delegate || o is UnityEngine.Object || o.GetType().IsPrimitive || o.GetType().IsEnum)
+			return o;
+		if (o is Array)
+		{
+			Array a = (Array)((Array)o).Clone();
+			for (int i = 0; i < a.Length; i++)
+				a.SetValue(Copy(a.GetValue(i)), i);
+			return a;
+		}
+		object c = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, null);
+		for (Type t = o.GetType(); t != null; t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				f.SetValue(c, Copy(f.GetValue(o)));
+		return c;
 	}
 
 	public void Dispose()

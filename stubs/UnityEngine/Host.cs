@@ -118,6 +118,11 @@ namespace UnityEngine
 
 		static void RunInitializeMethods(RuntimeInitializeLoadType when)
 		{
+			// Unity loads every script assembly before the first scene: the program's references may not be loaded yet.
+			Assembly entry = Assembly.GetEntryAssembly();
+			if (entry != null)
+				foreach (AssemblyName n in entry.GetReferencedAssemblies())
+					Assembly.Load(n);
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				if (!a.GetReferencedAssemblies().Any(n => n.Name == typeof(Host).Assembly.GetName().Name))

@@ -100,7 +100,7 @@ namespace UnityEngine
 	public class LineRenderer : Renderer
 	{
 		public bool useWorldSpace = true;
-		[NonSerialized] internal Vector3[] positions = new Vector3[0];
+		internal Vector3[] positions = new Vector3[2];
 		Color startColor = Color.white, endColor = Color.white;
 		float startWidth = 1f, endWidth = 1f;
 

@@ -48,7 +48,7 @@ public class DebriefPopup : MonoBehaviour {
         newRank.SetActive((int)result.rank < 6 && (int)result.rank < (int)oldRank);
 
         int foundChallenges = 0;
-        if ((int)result.rank <= 6) {
+        if ((int)result.rank < 6) {
             int resultTime = Mathf.RoundToInt(result.time);
             time.text = string.Format("{0:00}:{1:00}", resultTime / 60, resultTime % 60);
             newTime.SetActive(result.time < ctrl.CompletionTime);

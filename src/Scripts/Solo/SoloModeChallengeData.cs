@@ -66,10 +66,11 @@ public class SoloModeChallengeData : ScriptableObject
 			}
 		}
 
-		// The first challenge is always open, every other one once the one before it is passed (a rank better than F).
+		// The first challenge is always open, every other one once one of the two before it is passed (a rank better than F):
+		// a result unlocks up to the next two challenges (SelectChallengePanelCtrl.ShowDebrief, DebriefPopup).
 		public bool Available
 		{
-			get { return index == 0 || RankOf(index - 1) < RankEnum.F; }
+			get { return index == 0 || RankOf(index - 1) < RankEnum.F || (index > 1 && RankOf(index - 2) < RankEnum.F); }
 		}
 
 		static string RankKey(int challengeIndex)
