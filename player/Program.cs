@@ -12,7 +12,6 @@ public static class Program
 	{
 		Scenes.Register();
 		Host.Boot(args.Length > 0 ? args[0] : "MainMenu");
-		Host.RunFrames(FramesAfterCommand);
 		string line;
 		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
 		{
@@ -75,7 +74,7 @@ public static class Program
 		return player == 0 ? ReInput.players.SystemPlayer : ReInput.players.GetPlayer(player - 1);
 	}
 
-	// The loaded scene, every active text and every active sprite object with its position.
+	// The loaded scene, every active text and every active sprite object with its position (and its art when named otherwise).
 	public static void Show()
 	{
 		Console.WriteLine("scene " + Application.loadedLevelName);
@@ -89,8 +88,9 @@ public static class Program
 				continue;
 			if (text != null && !string.IsNullOrEmpty(text.text))
 				Console.WriteLine("text \"" + text.text.Replace("\n", "\\n") + "\"");
+			Sprite art = renderer is SpriteRenderer ? ((SpriteRenderer)renderer).sprite : null;
 			if (renderer is SpriteRenderer)
-				Console.WriteLine("sprite " + go.name + " " + go.transform.position);
+				Console.WriteLine("sprite " + go.name + " " + go.transform.position + (art != null && art.name != go.name ? " " + art.name : ""));
 		}
 	}
 }

@@ -5,12 +5,6 @@ using Xunit;
 // Solo challenges (J35-J37): the SelectChallenge scene, a challenge played in the Game scene, the debrief on return.
 public class ChallengeTests : GameTest
 {
-	public ChallengeTests()
-	{
-		// Registry's static initializer (rerun by StartGame) does not touch fields without an initial value.
-		Registry.lastChallengeResult = null;
-	}
-
 	static SoloModeChallengeData.Challenge Challenge(int index)
 	{
 		return Resources.Load<SoloModeChallengeData>("SoloModeChallengeData").challenges[index];

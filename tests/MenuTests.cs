@@ -7,12 +7,6 @@ using Xunit;
 // The title menus (J3-J7): MainMenu and its legacy version, driven by typed input.
 public class MenuTests : GameTest
 {
-	// Registry's type initializer, run again by StartGame, leaves the fields without an initializer as a test left them.
-	public MenuTests()
-	{
-		Registry.isPause = false;
-	}
-
 	static T Find<T>() where T : UnityEngine.Object
 	{
 		return UnityEngine.Object.FindObjectsOfType<T>().Single();

@@ -1,5 +1,6 @@
 // Solo challenges: SelectChallenge and the challenge objects of the Game scene.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class ChallengeScenes
@@ -43,7 +44,7 @@ public static class ChallengeScenes
 		DebriefPopup debrief = Debrief();
 		panel.With<SelectChallengePanelCtrl>(p =>
 		{
-			p.entries = new System.Collections.Generic.List<SelectChallengeEntry>(entries);
+			p.entries = new List<SelectChallengeEntry>(entries);
 			p.challengeEntryPrefab = Host.BuildOutsideScene(() => Entry("SelectChallengeEntry", null, 0f).gameObject).GetComponent<SelectChallengeEntry>();
 			p.thumbnail = Build.Sprite("thumbnail", list, -2f, 4f).transform;
 			p.thumbnailMax = Build.Go("thumbnailMax", list, -2f, -4f).transform;

@@ -24,7 +24,7 @@ public static class MenuScenes
 			: name.Contains("Medium") ? AsteroidCtrl.SizeClass.MEDIUM : AsteroidCtrl.SizeClass.BIG;
 		float radius = size == AsteroidCtrl.SizeClass.MEDIUM ? 0.5f : 1f;
 		GameObject a = Build.Sprite(name, null, 0f, 0f, "Asteroid", "Obstacles/" + name).gameObject;
-		a.With<Rigidbody2D>(r => { r.gravityScale = 0f; r.mass = radius * 4f; });
+		a.With<Rigidbody2D>(r => { r.gravityScale = 0f; r.mass = radius * 0.5f; });
 		a.With<CircleCollider2D>(c => c.radius = radius);
 		a.With<AsteroidCtrl>(c => { c.sizeClass = size; c.life = size == AsteroidCtrl.SizeClass.SOLID ? 100f : radius * 20f; });
 		a.With<SpaceWrap>();
@@ -182,10 +182,11 @@ public static class MenuScenes
 			defaultStringValue = "", format = "", values = new List<string>(values) };
 	}
 
-	// The option pages: title and, on each page, the same number of rows.
+	// The option pages: a title and the same number of rows on each (OptionMainMenuCtrl.SwitchPage moves them pairwise).
+	// The code reads eleven options; Language, which has a single value, fills the twelfth row.
 	static readonly string[] optionPages = { "OPTIONSMENU_AUDIO", "OPTIONSMENU_GAME", "OPTIONSMENU_CONTROLS", "OPTIONSMENU_VIDEO" };
 
-	static MenuButtonOptions.Special[][] optionSpecials =
+	static readonly MenuButtonOptions.Special[][] optionSpecials =
 	{
 		new[] { MenuButtonOptions.Special.UpdateVolume, MenuButtonOptions.Special.UpdateVolume, MenuButtonOptions.Special.UpdateVoiceVolume },
 		new[] { MenuButtonOptions.Special.UpdateVoicePack, MenuButtonOptions.Special.LanguageSwitch, MenuButtonOptions.Special.NoOp },
@@ -195,21 +196,30 @@ public static class MenuScenes
 
 	static MenuDetailDesc[][] OptionDescs()
 	{
-		MenuDetailDesc language = Choice("OPTIONSMENU_LANGUAGE", "Options.Language", MenuDetailDesc.Kind.Strings, "OPTIONSMENU_LANGUAGE_OPTION_1");
 		string[] packs = new string[9];
 		for (int i = 0; i < packs.Length; i++)
 			packs[i] = "OPTIONSMENU_VOICEPACK_OPTION_" + (i + 1);
-		MenuDetailDesc shake = Flag("OPTIONSMENU_CAMERASHAKE", "Options.CameraShake", true);
 		return new MenuDetailDesc[][]
 		{
-			new[] { Count("OPTIONSMENU_SOUNDVOLUME", "Options.SoundVolume", 0, 10, 1, 10, "0"), Count("OPTIONSMENU_MUSICVOLUME", "Options.MusicVolume", 0, 10, 1, 10, "0"),
-				Count("OPTIONSMENU_VOICEVOLUME", "Options.VoiceVolume", 0, 10, 1, 10, "0") },
-			new[] { Choice("OPTIONSMENU_VOICEPACK", "Options.VoicePack", MenuDetailDesc.Kind.Strings, packs), language, shake },
-			new[] { Flag("OPTIONSMENU_RUMBLE", "Options.Rumble", true), Flag("OPTIONSMENU_AIMARROW", "Options.AimArrow", true),
-				Choice("OPTIONSMENU_LANGUAGE", "Options.Language", MenuDetailDesc.Kind.Strings, "OPTIONSMENU_LANGUAGE_OPTION_1") },
+			new[] { Volume("OPTIONSMENU_SOUNDVOLUME", "Options.SoundVolume"), Volume("OPTIONSMENU_MUSICVOLUME", "Options.MusicVolume"),
+				Volume("OPTIONSMENU_VOICEVOLUME", "Options.VoiceVolume") },
+			new[] { Choice("OPTIONSMENU_VOICEPACK", "Options.VoicePack", MenuDetailDesc.Kind.Strings, packs), Language(),
+				Flag("OPTIONSMENU_CAMERASHAKE", "Options.CameraShake", true) },
+			new[] { Flag("OPTIONSMENU_RUMBLE", "Options.Rumble", true), Flag("OPTIONSMENU_AIMARROW", "Options.AimArrow", true), Language() },
+			// the resolutions: MenuButtonOptions.Start lists the screen's 16:9 ones in place of the first value
 			new[] { Choice("OPTIONSMENU_RESOLUTION", "Options.PC_Resolution", MenuDetailDesc.Kind.UnlocalizedString, "-"),
 				Flag("OPTIONSMENU_VSYNC", "Options.PC_VSync", false), Flag("OPTIONSMENU_FULLSCREEN", "Options.PC_Fullscreen", false) }
 		};
+	}
+
+	static MenuDetailDesc Volume(string label, string key)
+	{
+		return Count(label, key, 0, 10, 1, 10, "0");
+	}
+
+	static MenuDetailDesc Language()
+	{
+		return Choice("OPTIONSMENU_LANGUAGE", "Options.Language", MenuDetailDesc.Kind.Strings, "OPTIONSMENU_LANGUAGE_OPTION_1");
 	}
 
 	static MenuOptionsPage Page(GameObject menu, int index, MenuDetailDesc[] descs)

@@ -85,9 +85,11 @@ namespace UnityEngine
 					f.SetValue(b, Default(f.FieldType));
 		}
 
-		// What Unity's deserialization puts in a null field: an empty list or array, a new [Serializable] object.
+		// What Unity's deserialization puts in a null field: an empty string, list or array, a new [Serializable] object.
 		static object Default(Type t)
 		{
+			if (t == typeof(string))
+				return "";
 			if (t.IsArray)
 				return Array.CreateInstance(t.GetElementType(), 0);
 			if (IsSerializableClass(t) || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
