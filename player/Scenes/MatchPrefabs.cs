@@ -68,7 +68,7 @@ public static class MatchPrefabs
 		});
 		Build.Prefab("FX/DamageExplosion", () =>
 		{
-			GameObject e = Build.Go("DamageExplosion");
+			GameObject e = Build.Go("DamageExplosion", (Transform)null, 0f, 0f, null, "Ignore Raycast");
 			GameObject wave = Build.Sprite("shockWave", e, tag: "Colorizable").gameObject;
 			e.With<CircleCollider2D>(c => { c.isTrigger = true; c.radius = 1.5f; c.enabled = false; });
 			e.With<DamageExplosion>(d => { d.shockWaveGO = wave; d.explosionFX = Load("FX/MedRedExplosion_Force"); });
@@ -121,7 +121,7 @@ public static class MatchPrefabs
 	static GameObject Hull(Structures.ShipHulls hull)
 	{
 		GameObject ship = Build.Sprite(hull.ToString(), null, tag: "Ship", art: "ShipHull/" + hull).gameObject;
-		ship.With<Rigidbody2D>(r => { r.gravityScale = 0f; r.drag = 1f; r.angularDrag = 5f; });
+		ship.With<Rigidbody2D>(r => { r.drag = 1f; r.angularDrag = 5f; });
 		ship.With<CircleCollider2D>(c => c.radius = 0.45f);
 		GameObject shield = Build.Go("Shield", ship, 0f, 0f, "Shield");
 		shield.With<CircleCollider2D>(c => c.radius = 0.8f);
@@ -152,6 +152,7 @@ public static class MatchPrefabs
 	// The place for each hull's passive script and its parts (Bio, Grinder, Mectron, Omnilith, ProtoInGame, GoliathShield): issue 7 adds them here.
 	static void HullPassive(GameObject ship, Structures.ShipHulls hull)
 	{
+		SpecialPrefabs.Passive(ship, hull);
 	}
 
 	static GameObject Debris()
@@ -174,6 +175,7 @@ public static class MatchPrefabs
 		Build.Sprite("pointer_2", c, 0f, 1.2f, art: "Cannon/pointer");
 		c.With<CannonCtrl>(ctrl => ctrl.shotGO = Load("Bullets/" + Shots[cannon]));
 		c.AddComponent(Specials[cannon]);
+		SpecialPrefabs.Special(c, cannon);
 		return c;
 	}
 }

@@ -104,7 +104,7 @@ public static class MatchScenes
 			g.gameCameraCtrl = cameraCtrl;
 			g.alienRushAlert = alert.With<AlienRushAlert>();
 			g.countdown = countdown;
-			g.placeableEnemies = new List<GameObject>(); // the enemies of the alien rush and of the enemy option: issue 8
+			g.placeableEnemies = HazardPrefabs.AddToMatch();
 		});
 		return setup;
 	}

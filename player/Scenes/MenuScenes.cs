@@ -4,32 +4,10 @@ using UnityEngine;
 
 public static class MenuScenes
 {
-	// The menu asteroids MenuDirector loads from Obstacles/, with their size class and life.
-	static readonly string[] obstacles = { "AsteroidBig01", "AsteroidBig02", "AsteroidBig03", "AsteroidGolden", "AsteroidMedium01", "AsteroidMedium02",
-		"AsteroidSolid1", "AsteroidSolid2", "AsteroidSolid3", "ExplosiveAsteroidBig01", "ExplosiveAsteroidBig02", "ExplosiveAsteroidBig03",
-		"ShipWrekArmored", "ShipWrekBoost", "ShipWrekExplosive", "ShipWrekNormal" };
-
 	public static void Register()
 	{
-		foreach (string name in obstacles)
-			Build.Prefab("Obstacles/" + name, () => Obstacle(name));
 		Host.RegisterScene("MainMenu", MainMenu);
 		Host.RegisterScene("MainMenuLegacy", Legacy);
-	}
-
-	static GameObject Obstacle(string name)
-	{
-		AsteroidCtrl.SizeClass size = name.StartsWith("Explosive") ? AsteroidCtrl.SizeClass.EXPLOSIVE : name.StartsWith("ShipWrek") ? AsteroidCtrl.SizeClass.SHIPWRECK
-			: name.Contains("Solid") ? AsteroidCtrl.SizeClass.SOLID : name.Contains("Golden") ? AsteroidCtrl.SizeClass.SPECIAL
-			: name.Contains("Medium") ? AsteroidCtrl.SizeClass.MEDIUM : AsteroidCtrl.SizeClass.BIG;
-		float radius = size == AsteroidCtrl.SizeClass.MEDIUM ? 0.5f : 1f;
-		GameObject a = Build.Sprite(name, null, 0f, 0f, "Asteroid", "Obstacles/" + name).gameObject;
-		a.With<Rigidbody2D>(r => { r.gravityScale = 0f; r.mass = radius * 0.5f; });
-		a.With<CircleCollider2D>(c => c.radius = radius);
-		a.With<AsteroidCtrl>(c => { c.sizeClass = size; c.life = size == AsteroidCtrl.SizeClass.SOLID ? 100f : radius * 20f; });
-		a.With<SpaceWrap>();
-		a.With<WrapFX>();
-		return a;
 	}
 
 	// ---- MainMenu ----

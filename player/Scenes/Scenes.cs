@@ -7,6 +7,8 @@ public static class Scenes
 		MenuScenes.Register();
 		SelectionScenes.Register();
 		MatchScenes.Register();
+		HazardPrefabs.Register();
+		SpecialPrefabs.Register();
 		ScoreScenes.Register();
 		ChallengeScenes.Register();
 	}
