@@ -1,5 +1,5 @@
 // The hazards: aliens (Enemy/), asteroids and wrecks (Obstacles/, also the menu's and the challenges'), the mine,
-// the black hole, the solar wind, and the match's precache object.
+// the black hole, the solar wind, the comet, and the match's precache object.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -30,6 +30,7 @@ public static class HazardPrefabs
 		Build.Prefab("Hazards/BlackHole", () => BlackHole("BlackHole"));
 		Build.Prefab("Hazards/BlackHoleBomb", () => BlackHole("BlackHoleBomb"));
 		Build.Prefab("Hazards/SolarWind", SolarWind);
+		Build.Prefab("Hazards/Comet", Comet);
 	}
 
 	// The match's part: the precache object (its enemies, effects and sounds), and the enemies for GameSetup.placeableEnemies.
@@ -200,5 +201,16 @@ public static class HazardPrefabs
 			s.randomDirection = true;
 		});
 		return w;
+	}
+
+	// A comet that nothing stops: it flies straight on and rams the ships in its way.
+	static GameObject Comet()
+	{
+		GameObject c = Build.Sprite("Comet", null, art: "Hazards/Comet").gameObject;
+		c.With<Rigidbody2D>(r => r.isKinematic = true);
+		c.With<CircleCollider2D>(col => col.radius = 0.4f);
+		c.With<ObstacleCtrl>(o => { o.speed = 4f; o.damage = 10f; });
+		Particles("tail", c).transform.localPosition = new Vector3(0f, -0.5f, 0f);
+		return c;
 	}
 }
