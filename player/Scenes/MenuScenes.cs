@@ -238,7 +238,7 @@ public static class MenuScenes
 		GameObject b = Build.Go(name, parent, x, 0f);
 		GameObject over = Build.Sprite("over", b, art: "UI/buttonOver").gameObject;
 		GameObject outGO = Build.Sprite("out", b, art: "UI/buttonOut").gameObject;
-		Label("label", over, name.ToUpper());
+		Label("label", b, name.ToUpper());
 		b.With<MenuButtonCtrl>(m => { m.overGO = new List<GameObject> { over }; m.outGO = new List<GameObject> { outGO }; });
 	}
 
