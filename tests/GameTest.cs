@@ -17,6 +17,7 @@ public abstract class GameTest : IDisposable
 	{
 		Host.Reset();
 		Rewired.ReInput.Reset();
+		UnityEngine.Random.InitState(1);
 		if (registryAtStart.Count == 0)
 			foreach (FieldInfo f in typeof(Registry).GetFields(BindingFlags.Static | BindingFlags.Public))
 				registryAtStart[f] = Copy(f.GetValue(null));
