@@ -1,5 +1,6 @@
 // Helpers that stand for the Unity editor: scene and prefab objects built in code.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class Build
@@ -59,6 +60,22 @@ public static class Build
 	{
 		Go("SceneInit").With<SceneInit>(s => s.inputManagerPrefab = (GameObject)Resources.Load("Rewired Input Manager"));
 		return MainCamera(cameraSize);
+	}
+
+	// A prefab (or art-less object) by its Resources path, as an inspector field holds it.
+	public static GameObject Load(string path)
+	{
+		return (GameObject)Resources.Load(path);
+	}
+
+	// A MenuButtonCtrl that shows over when selected and out when not (none when null).
+	public static MenuButtonCtrl MenuButton(this GameObject button, GameObject over, GameObject outGO)
+	{
+		return button.With<MenuButtonCtrl>(m =>
+		{
+			m.overGO = new List<GameObject> { over };
+			m.outGO = outGO == null ? new List<GameObject>() : new List<GameObject> { outGO };
+		});
 	}
 
 	public static void Prefab(string path, Func<GameObject> build)

@@ -38,7 +38,7 @@ public static class HazardPrefabs
 	{
 		List<GameObject> placeable = new List<GameObject>();
 		foreach (string name in enemies)
-			placeable.Add(Load("Enemy/" + name));
+			placeable.Add(Build.Load("Enemy/" + name));
 		Build.Go("Precache").With<PrecacheGO>(p =>
 		{
 			p.useStaticCache = true;
@@ -47,11 +47,6 @@ public static class HazardPrefabs
 			p.soundResNames = new List<string> { "explosion/DamageExplosion", "gui/beep3" };
 		});
 		return placeable;
-	}
-
-	static GameObject Load(string path)
-	{
-		return (GameObject)Resources.Load(path);
 	}
 
 	static GameObject Particles(string name, GameObject parent)
@@ -88,7 +83,7 @@ public static class HazardPrefabs
 		a.With<SpaceWrap>();
 		a.With<WrapFX>();
 		if (kamikaze)
-			a.With<KamikazeCtrl>(k => k.explosionFX = Load("FX/MedRedExplosion"));
+			a.With<KamikazeCtrl>(k => k.explosionFX = Build.Load("FX/MedRedExplosion"));
 		else
 			Weapon(a, "BaseBulletGlow");
 		return a;
@@ -102,7 +97,7 @@ public static class HazardPrefabs
 		Build.Go("barrel", w, 0f, 0.4f, "CannonBarrel");
 		w.With<AIWeapon>(c =>
 		{
-			c.shotGO = Load("Bullets/" + shot);
+			c.shotGO = Build.Load("Bullets/" + shot);
 			c.state = AIWeapon.WeaponStates.FireFirstToShips;
 			c.normalizedDamage = 2f;
 			c.normalizedCoolDown = 2f;
@@ -131,10 +126,10 @@ public static class HazardPrefabs
 			c.children = new List<GameObject>();
 			c.objectsToRespawn = new List<GameObject>();
 			foreach (string child in children)
-				c.children.Add(Load("Obstacles/" + child));
+				c.children.Add(Build.Load("Obstacles/" + child));
 			if (size != AsteroidCtrl.SizeClass.SMALL && size != AsteroidCtrl.SizeClass.MEDIUM && name != "SpaceMine")
 				c.objectsToRespawn.Add(a);
-			c.effectOnDestroy = Load(name == "ShipWrekExplosive" ? "FX/DamageExplosion" : "FX/cosmeticExpl");
+			c.effectOnDestroy = Build.Load(name == "ShipWrekExplosive" ? "FX/DamageExplosion" : "FX/cosmeticExpl");
 		});
 		a.With<SpaceWrap>();
 		a.With<WrapFX>();
@@ -145,7 +140,7 @@ public static class HazardPrefabs
 			a.With<SpawnOnHit>(s =>
 			{
 				s.spawnPoints = new List<GameObject> { Build.Go("spawnPoint1", a, 1.6f, 0f), Build.Go("spawnPoint2", a, -1.6f, 0f) };
-				s.spawnObjs = new List<GameObject> { Load("Enemy/AlienFighter") };
+				s.spawnObjs = new List<GameObject> { Build.Load("Enemy/AlienFighter") };
 				s.sensibleTags = new List<string> { "Bullet" };
 				s.spawnOnCollision = true;
 				s.spawnCooldown = 3f;
@@ -165,7 +160,7 @@ public static class HazardPrefabs
 			break;
 		}
 		if (size == AsteroidCtrl.SizeClass.SOLID || name == "ShipWrekArmored")
-			a.With<SparkleSpawn>(s => s.fxGO = Load("FX/Sparkle_White"));
+			a.With<SparkleSpawn>(s => s.fxGO = Build.Load("FX/Sparkle_White"));
 		return a;
 	}
 

@@ -71,7 +71,7 @@ public static class MatchPrefabs
 			GameObject e = Build.Go("DamageExplosion", (Transform)null, 0f, 0f, null, "Ignore Raycast");
 			GameObject wave = Build.Sprite("shockWave", e, tag: "Colorizable").gameObject;
 			e.With<CircleCollider2D>(c => { c.isTrigger = true; c.radius = 1.5f; c.enabled = false; });
-			e.With<DamageExplosion>(d => { d.shockWaveGO = wave; d.explosionFX = Load("FX/MedRedExplosion_Force"); });
+			e.With<DamageExplosion>(d => { d.shockWaveGO = wave; d.explosionFX = Build.Load("FX/MedRedExplosion_Force"); });
 			return e;
 		});
 		Build.Prefab("UI/PlayerStat", () =>
@@ -92,11 +92,6 @@ public static class MatchPrefabs
 			t.With<TimerTool>();
 			return t;
 		});
-	}
-
-	static GameObject Load(string path)
-	{
-		return (GameObject)Resources.Load(path);
 	}
 
 	static GameObject Fx(string name)
@@ -141,9 +136,9 @@ public static class MatchPrefabs
 		ship.With<PlayerInputCtrl>(p =>
 		{
 			p.debris = new List<GameObject> { Debris() };
-			p.effectOnDestroy = Load("FX/bigCosmeticExpl");
-			p.effectOnSuicide = Load("FX/MedRedExplosion");
-			p.effectOnBounty = Load("FX/bountyCollected");
+			p.effectOnDestroy = Build.Load("FX/bigCosmeticExpl");
+			p.effectOnSuicide = Build.Load("FX/MedRedExplosion");
+			p.effectOnBounty = Build.Load("FX/bountyCollected");
 		});
 		HullPassive(ship, hull);
 		return ship;
@@ -173,7 +168,7 @@ public static class MatchPrefabs
 		Build.Sprite("cannonColor", c, tag: "Colorizable", art: "Cannon/" + cannon + "_color");
 		Build.Go("barrel", c, 0f, 0.5f, "CannonBarrel");
 		Build.Sprite("pointer_2", c, 0f, 1.2f, art: "Cannon/pointer");
-		c.With<CannonCtrl>(ctrl => ctrl.shotGO = Load("Bullets/" + Shots[cannon]));
+		c.With<CannonCtrl>(ctrl => ctrl.shotGO = Build.Load("Bullets/" + Shots[cannon]));
 		c.AddComponent(Specials[cannon]);
 		SpecialPrefabs.Special(c, cannon);
 		return c;

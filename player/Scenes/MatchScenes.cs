@@ -144,6 +144,6 @@ public static class MatchScenes
 		GameObject b = Build.Go(label, parent, x, y);
 		GameObject over = Build.Text("over", b, "> " + label.ToUpper() + " <").gameObject;
 		GameObject outGO = Build.Text("out", b, label.ToUpper()).gameObject;
-		b.With<MenuButtonCtrl>(m => { m.overGO = new List<GameObject> { over }; m.outGO = new List<GameObject> { outGO }; });
+		b.MenuButton(over, outGO);
 	}
 }

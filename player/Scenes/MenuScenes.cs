@@ -239,7 +239,7 @@ public static class MenuScenes
 		GameObject over = Build.Sprite("over", b, art: "UI/buttonOver").gameObject;
 		GameObject outGO = Build.Sprite("out", b, art: "UI/buttonOut").gameObject;
 		Label("label", b, name.ToUpper());
-		b.With<MenuButtonCtrl>(m => { m.overGO = new List<GameObject> { over }; m.outGO = new List<GameObject> { outGO }; });
+		b.MenuButton(over, outGO);
 	}
 
 	// ---- the legacy one-screen setup ----
@@ -281,7 +281,7 @@ public static class MenuScenes
 		Build.Text("title", row, title, -3f, 0f);
 		GameObject over = Build.Sprite("over", row, art: "MainMenu/rowOver").gameObject;
 		GameObject outGO = Build.Sprite("out", row, art: "MainMenu/rowOut").gameObject;
-		row.With<MenuButtonCtrl>(m => { m.overGO = new List<GameObject> { over }; m.outGO = new List<GameObject> { outGO }; });
+		row.MenuButton(over, outGO);
 		return row;
 	}
 

@@ -206,11 +206,7 @@ public static class ScoreScenes
 	{
 		GameObject b = Build.Go(name, parent, x, -1f);
 		Build.Text("label", b, label);
-		b.With<MenuButtonCtrl>(m =>
-		{
-			m.overGO = new List<GameObject> { Build.Sprite(name + "_over", b).gameObject };
-			m.outGO = new List<GameObject> { Build.Sprite(name + "_out", b).gameObject };
-		});
+		b.MenuButton(Build.Sprite(name + "_over", b).gameObject, Build.Sprite(name + "_out", b).gameObject);
 		return b;
 	}
 }

@@ -223,6 +223,6 @@ public static class SelectionScenes
 	{
 		GameObject b = Build.Go(name, parent, x, y);
 		GameObject over = Build.Sprite(name + "_selected", b).gameObject;
-		b.With<MenuButtonCtrl>(m => { m.overGO = new List<GameObject> { over }; m.outGO = new List<GameObject>(); });
+		b.MenuButton(over, null);
 	}
 }

@@ -37,11 +37,6 @@ public static class SpecialPrefabs
 		Host.RegisterClip("SwarmCharge", 0.3f);
 	}
 
-	static GameObject Load(string path)
-	{
-		return (GameObject)Resources.Load(path);
-	}
-
 	static ParticleSystem Particles(string name, GameObject parent, float x = 0f, float y = 0f)
 	{
 		return Build.Go(name, parent, x, y).With<ParticleSystem>(p => { p.loop = false; p.duration = 0.3f; p.playOnAwake = false; });
@@ -75,7 +70,7 @@ public static class SpecialPrefabs
 		{
 		case Structures.ShipCannons.Vulcan:
 			ThetaCtrl theta = c.GetComponent<ThetaCtrl>();
-			theta.bulletGO = Load("Bullets/VulcanBullet");
+			theta.bulletGO = Build.Load("Bullets/VulcanBullet");
 			theta.orbs = new GameObject[2];
 			theta.OrbsBarrels = new GameObject[2];
 			for (int i = 0; i < 2; i++)
@@ -86,7 +81,7 @@ public static class SpecialPrefabs
 			break;
 		case Structures.ShipCannons.Shotgun:
 			ShotGunCtrl shotgun = c.GetComponent<ShotGunCtrl>();
-			shotgun.bulletGO = Load("Bullets/ShotGunBullet");
+			shotgun.bulletGO = Build.Load("Bullets/ShotGunBullet");
 			shotgun.shells = Particles("shells", c);
 			break;
 		case Structures.ShipCannons.Sniper:
@@ -97,8 +92,8 @@ public static class SpecialPrefabs
 			break;
 		case Structures.ShipCannons.GuidedMissile:
 			GuidedMissileCtrl missile = c.GetComponent<GuidedMissileCtrl>();
-			missile.bulletGO = Load("Bullets/MissileBullet");
-			missile.explosionFX = Load("FX/MedRedExplosion");
+			missile.bulletGO = Build.Load("Bullets/MissileBullet");
+			missile.explosionFX = Build.Load("FX/MedRedExplosion");
 			break;
 		case Structures.ShipCannons.Laser:
 			Laser(c, c.GetComponent<LaserCtrl>());
@@ -119,7 +114,7 @@ public static class SpecialPrefabs
 			break;
 		case Structures.ShipCannons.Flamer:
 			FlamerCtrl flamer = c.GetComponent<FlamerCtrl>();
-			flamer.bulletGO = Load("Bullets/CosmicRay");
+			flamer.bulletGO = Build.Load("Bullets/CosmicRay");
 			flamer.flamerFX = Build.Go("flamerFX", barrel);
 			Particles("flame", flamer.flamerFX);
 			Particles("smoke", flamer.flamerFX);
@@ -148,7 +143,7 @@ public static class SpecialPrefabs
 			break;
 		case Structures.ShipCannons.Hydra:
 			HydraCtrl hydra = c.GetComponent<HydraCtrl>();
-			hydra.bulletGO = Load("Bullets/VulcanBulletGlow");
+			hydra.bulletGO = Build.Load("Bullets/VulcanBulletGlow");
 			hydra.sideCannonLeft = Build.Sprite("sideCannonLeft", c, -0.35f, 0.1f, "Colorizable", "Cannon/hydraSide").gameObject;
 			hydra.sideCannonRight = Build.Sprite("sideCannonRight", c, 0.35f, 0.1f, "Colorizable", "Cannon/hydraSide").gameObject;
 			hydra.sideBarrels = new GameObject[] { Build.Go("sideBarrel", hydra.sideCannonLeft, 0f, 0.3f), Build.Go("sideBarrel", hydra.sideCannonRight, 0f, 0.3f) };
@@ -156,16 +151,16 @@ public static class SpecialPrefabs
 			hydra.shellEmitters = new ParticleSystem[] { Particles("shells", c) };
 			break;
 		case Structures.ShipCannons.Deployer:
-			c.GetComponent<DeployerCtrl>().bulletGO = Load("Bullets/MineBullet");
+			c.GetComponent<DeployerCtrl>().bulletGO = Build.Load("Bullets/MineBullet");
 			break;
 		case Structures.ShipCannons.HarmRifle:
-			c.GetComponent<HarmRifleCtrl>().bulletGO = Load("Bullets/SonicWave");
+			c.GetComponent<HarmRifleCtrl>().bulletGO = Build.Load("Bullets/SonicWave");
 			break;
 		case Structures.ShipCannons.Javelin:
 			JavelinCtrl javelin = c.GetComponent<JavelinCtrl>();
-			javelin.bulletGO = Load("Bullets/JavelinBullet");
-			javelin.subBulletGO = Load("Bullets/BaseBulletGlow1");
-			javelin.explosionFX = Load("FX/MedRedExplosion");
+			javelin.bulletGO = Build.Load("Bullets/JavelinBullet");
+			javelin.subBulletGO = Build.Load("Bullets/BaseBulletGlow1");
+			javelin.explosionFX = Build.Load("FX/MedRedExplosion");
 			javelin.launchPoint = Build.Go("launchPoint", c, 0f, 0.6f).transform;
 			javelin.missile = Build.Sprite("missile", c, 0f, 0.3f, "Colorizable", "Cannon/javelinMissile").gameObject;
 			break;
@@ -219,7 +214,7 @@ public static class SpecialPrefabs
 			c.openApparatus = Build.Sprite("open", m, art: "Bullets/MineOpen").gameObject;
 			c.openLight = Build.Sprite("openLight", m, art: "Bullets/MineLight").gameObject;
 			c.lights = new GameObject[] { Build.Sprite("light", m, 0f, 0.5f, art: "Bullets/MineLight").gameObject };
-			c.explosionFX = Load("FX/MedRedExplosion_Force");
+			c.explosionFX = Build.Load("FX/MedRedExplosion_Force");
 		});
 		return m;
 	}
@@ -229,7 +224,7 @@ public static class SpecialPrefabs
 	{
 		GameObject gun = Build.Sprite("gun", parent, art: "Enemy/gun").gameObject;
 		Build.Go("barrel", gun, 0f, 0.3f, "CannonBarrel");
-		gun.With<AIWeapon>(w => { w.shotGO = Load("Bullets/BaseBullet"); w.state = state; });
+		gun.With<AIWeapon>(w => { w.shotGO = Build.Load("Bullets/BaseBullet"); w.state = state; });
 	}
 
 	// The alpha gaiser's turret: an asteroid that opens into a gun after a while and breaks when its time is over.
@@ -310,7 +305,7 @@ public static class SpecialPrefabs
 		{
 			g.type = (GenericPowerUp.PowerUpType)System.Enum.Parse(typeof(GenericPowerUp.PowerUpType), type);
 			g.color = type == "Life" ? Color.green : type == "Energy" ? new Color(0f, 1f, 1f) : Color.yellow;
-			g.explosionFXGO = Load("FX/MedRedExplosion");
+			g.explosionFXGO = Build.Load("FX/MedRedExplosion");
 			g.takenFXGO = Particles("takenFX", null).gameObject;
 			g.activationGO = Particles("activationFX", null).gameObject;
 			g.explosionArea = 1.5f;

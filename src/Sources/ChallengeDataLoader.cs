@@ -13,13 +13,20 @@ using System.Globalization;
 public static class ChallengeDataLoader
 {
 	private static XMLNode data;
+	private static string dataConfig;
 
+	// LoadSetting, LoadDialogs and LoadEvents read the same config: it is parsed once.
 	private static void LoadXml(string config)
 	{
+		if (config == dataConfig)
+		{
+			return;
+		}
 		string text = string.Format("ChallengeData/{0}.xml", config);
 
 		XMLParser parser = new XMLParser();
 		data = parser.Parse(DownloadedData.Instance.GetFile(text).ReadToEnd());
+		dataConfig = config;
 	}
 
 	public static ChallengeSettings LoadSetting(string config)

@@ -180,6 +180,7 @@ namespace UnityEngine
 				b.Integrate(dt);
 
 			List<Collider2D> live = colliders.FindAll(c => c.Live);
+			Rigidbody2D[] owners = live.ConvertAll(c => c.Body).ToArray();
 			Dictionary<long, Collider2D[]> now = new Dictionary<long, Collider2D[]>();
 			List<Action> messages = new List<Action>();
 			for (int i = 0; i < live.Count; i++)
@@ -187,7 +188,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < live.Count; j++)
 				{
 					Collider2D a = live[i], b = live[j];
-					Rigidbody2D ba = a.Body, bb = b.Body;
+					Rigidbody2D ba = owners[i], bb = owners[j];
 					if (ba == bb || ignored[a.gameObject.layer, b.gameObject.layer])
 						continue;
 					bool trigger = a.isTrigger || b.isTrigger;

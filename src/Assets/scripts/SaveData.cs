@@ -32,13 +32,7 @@ public class SaveData
 
 	public bool GetBool(string key, bool defaultValue)
 	{
-		string value;
-		int result;
-		if (values.TryGetValue(key, out value) && int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result))
-		{
-			return result != 0;
-		}
-		return defaultValue;
+		return GetInt(key, defaultValue ? 1 : 0) != 0;
 	}
 
 	public void SetBool(string key, bool value)

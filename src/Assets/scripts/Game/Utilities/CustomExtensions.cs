@@ -183,7 +183,7 @@ public static class CustomExtensions
 		return point;
 	}
 
-	static Rect ViewRect(Camera cam)
+	internal static Rect ViewRect(Camera cam)
 	{
 		float height = cam.orthographicSize * 2;
 		float width = height * cam.aspect;

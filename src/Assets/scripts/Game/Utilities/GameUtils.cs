@@ -55,10 +55,7 @@ public static class GameUtils
 		{
 			return;
 		}
-		float height = cam.orthographicSize * 2;
-		float width = height * cam.aspect;
-		Vector3 center = cam.transform.position;
-		Registry.screenRect = new Rect(center.x - width / 2, center.y - height / 2, width, height);
+		Registry.screenRect = CustomExtensions.ViewRect(cam);
 	}
 
 	#endregion

@@ -184,16 +184,21 @@ public static class SoundUtils
 			source = soundGO.AddComponent<AudioSource>();
 			soundSources.Add(source);
 		}
-		source.clip = GetAudioClip(clipName);
-		source.volume = soundVolume;
-		source.pitch = randomPitch ? 1.0f + Random.Range(-pitchRange, pitchRange) : 1.0f;
-		source.loop = loop;
-		source.Play();
+		PlayOn(source, clipName, randomPitch, pitchRange, loop);
 
 		if (withEmphasis && source.clip != null)
 		{
 			host.StartCoroutine(Emphasis(source.clip.length));
 		}
+	}
+
+	static void PlayOn(AudioSource source, string clipName, bool randomPitch, float pitchRange, bool loop)
+	{
+		source.clip = GetAudioClip(clipName);
+		source.volume = soundVolume;
+		source.pitch = randomPitch ? 1.0f + Random.Range(-pitchRange, pitchRange) : 1.0f;
+		source.loop = loop;
+		source.Play();
 	}
 
 	static IEnumerator Emphasis(float duration)
@@ -217,11 +222,7 @@ public static class SoundUtils
 			go.transform.parent = parent;
 		}
 		AudioSource source = go.AddComponent<AudioSource>();
-		source.clip = GetAudioClip(clipName);
-		source.volume = soundVolume;
-		source.pitch = randomPitch ? 1.0f + Random.Range(-pitchRange, pitchRange) : 1.0f;
-		source.loop = loop;
-		source.Play();
+		PlayOn(source, clipName, randomPitch, pitchRange, loop);
 		if (!loop && source.clip != null)
 		{
 			Object.Destroy(go, source.clip.length / source.pitch);

@@ -35,7 +35,7 @@ public class ControllerCtrl : MonoBehaviour
 	/// </summary>
 	public void RumbleController(int player, RumbleIntensity intensity, float duration, bool overwrite)
 	{
-		if (player < 0 || player >= players.Length || !SaveDataManager.Instance.CurrentSave.GetBool("Options.Rumble", true))
+		if (!CanRumble(player))
 		{
 			return;
 		}
@@ -51,11 +51,17 @@ public class ControllerCtrl : MonoBehaviour
 	public void PulseTrigger_XB1(ISWBPlayer player, TriggerName_XB1 trigger, RumbleIntensity intensity, float duration)
 	{
 		int index = (int)player - 1;
-		if (index < 0 || index >= players.Length || !SaveDataManager.Instance.CurrentSave.GetBool("Options.Rumble", true))
+		if (!CanRumble(index))
 		{
 			return;
 		}
 		SetMotor(index, trigger == TriggerName_XB1.LeftTrigger ? 2 : 3, Level(intensity), duration);
+	}
+
+	// A player's pads rumble (player 0 based) when the Rumble option is on.
+	bool CanRumble(int player)
+	{
+		return player >= 0 && player < players.Length && SaveDataManager.Instance.CurrentSave.GetBool("Options.Rumble", true);
 	}
 
 	void Update()
