@@ -55,11 +55,13 @@ public static class Build
 		return go.With<Camera>(c => { c.orthographic = true; c.orthographicSize = size; });
 	}
 
-	// What every scene holds: the SceneInit (it makes the input manager) and the main camera.
+	// What every scene holds: the SceneInit (it makes the input manager), the main camera and the RatioAdjust that fits it to 16:9.
 	public static Camera SceneBasics(float cameraSize = 10f)
 	{
 		Go("SceneInit").With<SceneInit>(s => s.inputManagerPrefab = (GameObject)Resources.Load("Rewired Input Manager"));
-		return MainCamera(cameraSize);
+		Camera camera = MainCamera(cameraSize);
+		Go("RatioAdjust").With<RatioAdjust>();
+		return camera;
 	}
 
 	// A prefab (or art-less object) by its Resources path, as an inspector field holds it.

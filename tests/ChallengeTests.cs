@@ -107,6 +107,7 @@ public class ChallengeTests : GameTest
 			Assert.Empty(Elements(beacon));
 		}
 		Assert.True(GameObject.Find("Winner/success") != null);
+		Assert.DoesNotContain(Object.FindObjectsOfType<TextMesh>(), t => t.text == "WINNER" && t.GetComponent<Renderer>().enabled);
 
 		Type("wait 7");
 		Assert.Equal("SelectChallenge", Application.loadedLevelName);

@@ -164,6 +164,10 @@ public class HazardTests : GameTest
 		Assert.All(pods, p => Assert.InRange(Vector3.Distance(p.transform.position, Ship(1).transform.position), 0.6f, 1.8f));
 		Assert.True(Registry.lastMatchPlayersStats[0].shotsFired > 0f);
 		Assert.True(Ship(2).life < Ship(2).maxLife);
+		Place(Ship(1), Registry.screenRect.xMax - 0.3f, 0f);
+		Type("1 MoveX 1", "wait 1", "1 MoveX 0", "wait 2");
+		Assert.True(Ship(1).transform.position.x < 0f);
+		Assert.All(pods, p => Assert.InRange(Vector3.Distance(p.transform.position, Ship(1).transform.position), 0.6f, 1.8f));
 	}
 
 	// ---- J24 hazards ----
@@ -310,6 +314,29 @@ public class HazardTests : GameTest
 		Type("wait 1");
 		Assert.Equal(life - 10f, ship.life, 3);
 		Assert.True(comet.transform.position.y > 1f);
+	}
+
+	[Fact]
+	public void CometsKeepCrossingTheArenaAndBulletsWearThemDown()
+	{
+		StartMatch(Structures.LocationEnum.LuthienVII, 1, "HH");
+		HashSet<GameObject> placed = new HashSet<GameObject>(), crossed = new HashSet<GameObject>();
+		for (float t = 0f; t < 40f; t += Time.deltaTime)
+		{
+			Host.Step();
+			foreach (GameObject c in Named("Comet"))
+				if (placed.Add(c))
+					Assert.False(c.GetComponent<Renderer>().isVisible);
+				else if (c.GetComponent<Renderer>().isVisible)
+					crossed.Add(c);
+		}
+		Assert.True(placed.Count >= 3);
+		Assert.True(crossed.Count(c => c == null) >= placed.Count - 1);
+
+		GameObject comet = Spawn("Hazards/Comet", 2f, 0f);
+		comet.GetComponent<ObstacleCtrl>().speed = 0f;
+		ShootAt(comet, 5f);
+		Assert.False(comet);
 	}
 
 	// ---- J26 sector spawns ----

@@ -165,14 +165,19 @@ public class MenuTests : GameTest
 		Push("MenuY", -1);
 		Push("MenuX", 1);
 		Assert.Equal(1, QualitySettings.vSyncCount);
+		Push("MenuY", -1);
+		Push("MenuX", 1);
 		Type("1 MenuBack", "wait 1");
 
+		Screen.fullScreen = true; // a new run's, until the kept mode is read back
 		StartTitle();
 		Assert.Equal(9, SaveDataManager.Instance.CurrentSave.GetInt("Options.SoundVolume", 10));
 		Assert.True(SaveDataManager.Instance.CurrentSave.GetBool("Options.PC_VSync", false));
 		Push("MenuY", -1, 2);
 		Confirm(1f);
 		Assert.Equal("9", ((MenuButtonOptions)Find<OptionMainMenuCtrl>().buttons[0]).valueLabel.text);
+		Type("1 MenuPageLeft", "wait 1");
+		Assert.Equal("No", ((MenuButtonOptions)Find<OptionMainMenuCtrl>().buttons[2]).valueLabel.text);
 	}
 
 	// ---- J6 ----

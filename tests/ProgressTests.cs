@@ -177,14 +177,8 @@ public class ProgressTests : GameTest
 	{
 		StartGame("Credits");
 		Screen.SetResolution(1920, 1200, true);
-		try
-		{
-			new GameObject("ratio").AddComponent<RatioAdjust>();
-		}
-		finally
-		{
-			Screen.SetResolution(1920, 1080, true);
-		}
+		Application.LoadLevel("Credits");
+		Host.RunFrames(2);
 		Rect rect = Camera.main.rect;
 		Assert.Equal(0.9f, rect.height, 3);
 		Assert.Equal(0.05f, rect.y, 3);

@@ -295,10 +295,9 @@ public class SpecialTests : GameTest
 	{
 		Match(Structures.ShipCannons.GravityGun);
 		Face(8f);
-		// a slingable asteroid, as a sector spawn list places it with a custom property
+		// a plain asteroid, as a sector spawn list places it
 		GameObject rock = Registry.gameSetup.GetComponent<RandomSpawnCtrl>().Spawn((GameObject)Resources.Load("Obstacles/AsteroidMedium01"), true,
 			PositionTypeEnum.custom, new Vector2(-4f, 1.5f));
-		rock.GetComponent<AsteroidCtrl>().SetFieldValue("isSlingable", "true", "bool");
 		Type("hold 1 SpecialFire", "wait 0.3");
 		SpringJoint2D spring = rock.GetComponent<SpringJoint2D>();
 		Assert.Equal(p1.rigidbody2D, spring.connectedBody);

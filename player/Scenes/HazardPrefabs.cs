@@ -120,6 +120,7 @@ public static class HazardPrefabs
 		a.With<AsteroidCtrl>(c =>
 		{
 			c.sizeClass = size;
+			c.isSlingable = size == AsteroidCtrl.SizeClass.BIG || size == AsteroidCtrl.SizeClass.MEDIUM || size == AsteroidCtrl.SizeClass.SMALL;
 			c.life = life;
 			c.startMaxSpeed = 60f * mass * mass;
 			c.numChildren = pieces;

@@ -109,13 +109,13 @@ public static class MatchScenes
 		return setup;
 	}
 
-	// A popup's common parts: its sprite, back, player and wins places (the wins place shows the title), badge and rays.
+	// A popup's common parts: its sprite, back, player and wins places (the wins place is the title), badge and rays.
 	static GameObject Popup(string name, string title)
 	{
 		GameObject popup = Build.Sprite(name, null, tag: "Colorizable", art: "UI/popup").gameObject;
 		Build.Sprite("back", popup);
 		Build.Sprite("playerPlace", popup, -3f);
-		Build.Text("title", Build.Sprite("winsPlace", popup, 3f).gameObject, title);
+		Build.Text("winsPlace", popup, title, 3f);
 		Build.Sprite("badge", popup, 0f, 2f);
 		Build.Sprite("rays", popup);
 		return popup;

@@ -263,7 +263,7 @@ public static class MenuScenes
 			m.t_winType = Shadowed("t_winType", winType);
 			m.t_rounds = Shadowed("t_rounds", rounds);
 			m.t_rounds_title = rounds.transform.Find("title").gameObject;
-			m.t_teamMode = Shadowed("t_teamMode", teamMode);
+			m.t_teamMode = Shadowed("t_teamMode", teamMode, "Free For All");
 			m.t_bounty = Shadowed("t_bounty", bounty);
 			m.t_enemies = Shadowed("t_enemies", enemiesMenu);
 			m.background = background;
@@ -285,9 +285,9 @@ public static class MenuScenes
 		return row;
 	}
 
-	// A value GameUtils.SetShadowedText writes.
-	static GameObject Shadowed(string name, GameObject row)
+	// A value GameUtils.SetShadowedText writes, with what it shows before that.
+	static GameObject Shadowed(string name, GameObject row, string text = "")
 	{
-		return Build.Text(name, row, "", 2f, 0f).gameObject;
+		return Build.Text(name, row, text, 2f, 0f).gameObject;
 	}
 }

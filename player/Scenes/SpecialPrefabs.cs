@@ -319,7 +319,7 @@ public static class SpecialPrefabs
 		return p;
 	}
 
-	// A pod orbits its owner (AIOrbit over AIMovement), tagged Alien as the other AI bodies, and shoots what comes near.
+	// A pod orbits its owner (AIOrbit over AIMovement), wraps with it, tagged Alien as the other AI bodies, and shoots what comes near.
 	static GameObject Pod()
 	{
 		GameObject p = Build.Sprite("Pod", null, tag: "Alien", art: "Props/Pod").gameObject;
@@ -328,6 +328,8 @@ public static class SpecialPrefabs
 		p.With<DamageableObj>(d => { d.objectType = DamageableObj.ObjectTypes.Player; d.life = 20f; d.maxLife = 20f; });
 		p.With<AIMovement>(m => { m.sightRange = 4f; m.maxVelocity = 6f; m.targetReachBehaviour = AIMovement.TargetReachBehaviour.IgnoreAll; });
 		p.With<AIOrbit>(o => { o.distanceFromOwner = 1.2f; o.rotationSpeed = 2f; });
+		p.With<SpaceWrap>();
+		p.With<WrapFX>();
 		Build.Sprite("podColor", p, tag: "Colorizable2", art: "Props/PodColor");
 		Gun(p, AIWeapon.WeaponStates.FireToNearest);
 		return p;

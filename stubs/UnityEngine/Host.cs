@@ -108,6 +108,7 @@ namespace UnityEngine
 			if (!booted)
 			{
 				booted = true;
+				Screen.ReadKept();
 				RunInitializeMethods(RuntimeInitializeLoadType.BeforeSceneLoad);
 			}
 			LoadLevelNow(firstScene);

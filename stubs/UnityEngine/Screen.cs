@@ -1,4 +1,5 @@
-// Stand-in for Unity's Screen, QualitySettings, Shader and immediate-mode GUI (engine replacement, see README): plain data.
+// Stand-in for Unity's Screen, QualitySettings, Shader and immediate-mode GUI (engine replacement, see README): plain data,
+// but for the screen size and mode that the player keeps between runs.
 namespace UnityEngine
 {
 	public static class Screen
@@ -22,11 +23,23 @@ namespace UnityEngine
 			}
 		}
 
+		// As Unity's player, the last size and mode given are kept between runs, beside the save data; Host.Boot reads them back.
+		static string KeptFile { get { return System.IO.Path.Combine(Application.persistentDataPath, "screen.txt"); } }
+
 		public static void SetResolution(int w, int h, bool full)
 		{
 			width = w;
 			height = h;
 			fullScreen = full;
+			System.IO.File.WriteAllText(KeptFile, w + " " + h + " " + full);
+		}
+
+		internal static void ReadKept()
+		{
+			string[] kept = System.IO.File.Exists(KeptFile) ? System.IO.File.ReadAllText(KeptFile).Split(' ') : new string[] { "1920", "1080", "True" };
+			width = int.Parse(kept[0]);
+			height = int.Parse(kept[1]);
+			fullScreen = bool.Parse(kept[2]);
 		}
 	}
 

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A shot, spawned by CannonCtrl, the specials and AIWeapon (pooled or instantiated).
 /// It is launched along its rotation at its speed (spread by the random ranges) with one push of its Rigidbody2D, as AIWeapon's aiming expects;
-/// on a collision it damages what it hits (asteroids, aliens and other damageable objects, ships and their shields) for its damage, credited to its owner;
+/// on a collision it damages what it hits (asteroids, aliens and other damageable objects, ships and their shields, comets) for its damage, credited to its owner;
 /// it goes back to its pool (or is destroyed) on a hit, when its life is over, or when isDestroying is set.
 /// </summary>
 public class BulletCtrl : MonoBehaviour
@@ -102,6 +102,10 @@ public class BulletCtrl : MonoBehaviour
 			PlayerInputCtrl player = other.collider.GetComponentInParent<PlayerInputCtrl>();
 			player.lastHitBy = hitBy;
 			player.Damage(damage);
+		}
+		else if (other.collider.GetComponent<ObstacleCtrl>() != null)
+		{
+			other.collider.GetComponent<ObstacleCtrl>().Damage(damage);
 		}
 		else
 		{
