@@ -28,6 +28,7 @@ public static class Program
 		if (w.Length == 0)
 			return true;
 		int player;
+		float value = 0f;
 		switch (w[0])
 		{
 		case "quit":
@@ -36,24 +37,28 @@ public static class Program
 			Show();
 			return true;
 		case "wait":
-			Host.RunSeconds(float.Parse(w[1], CultureInfo.InvariantCulture));
+			if (w.Length < 2 || !float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+				break;
+			Host.RunSeconds(value);
 			return true;
 		case "log":
 			Host.LogAudio = w.Length > 2 && w[2] == "on";
 			return true;
 		case "hold":
 		case "release":
-			if (w.Length < 3 || !int.TryParse(w[1], out player))
+			if (w.Length < 3 || !int.TryParse(w[1], out player) || player < 0 || player > 4)
 				break;
 			Device(player).SetButton(w[2], w[0] == "hold");
 			Host.RunFrames(FramesAfterCommand);
 			return true;
 		default:
-			if (!int.TryParse(w[0], out player) || w.Length < 2)
+			if (!int.TryParse(w[0], out player) || player < 0 || player > 4 || w.Length < 2)
+				break;
+			if (w.Length > 2 && !float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
 				break;
 			if (w.Length > 2)
 			{
-				Device(player).SetAxis(w[1], float.Parse(w[2], CultureInfo.InvariantCulture));
+				Device(player).SetAxis(w[1], value);
 			}
 			else
 			{

@@ -119,6 +119,7 @@ public class ChallengeTests : GameTest
 	[Theory]
 	[InlineData(4f, RankEnum.S)]
 	[InlineData(3f, RankEnum.A)]
+	[InlineData(2.2f, RankEnum.B)]
 	[InlineData(2f, RankEnum.C)]
 	[InlineData(1.6f, RankEnum.D)]
 	[InlineData(1f, RankEnum.E)]

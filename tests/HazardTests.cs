@@ -270,6 +270,11 @@ public class HazardTests : GameTest
 		Assert.Same(ship.gameObject, fighter.GetComponent<AIMovement>().targetGO);
 		Assert.Equal(LayerMask.NameToLayer("Alien"), fighter.layer);
 		Assert.True(Registry.lastMatchPlayersStats[1].damageTakenFromAliens > 0f);
+		// too close, it backs off
+		Place(ship, 5f, -3f);
+		fighter.transform.position = new Vector3(3.5f, -3f, 0f);
+		Type("wait 0.5");
+		Assert.True(Vector3.Distance(ship.transform.position, fighter.transform.position) > 1.5f);
 		UnityEngine.Object.Destroy(fighter);
 
 		Place(ship, 5f, -3f);

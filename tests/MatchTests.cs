@@ -98,6 +98,11 @@ public class MatchTests : GameTest
 		Assert.Equal(270f, ship.transform.eulerAngles.z, 1);
 		Assert.Equal(ship.maxVelocity, ship.rigidbody2D.velocity.magnitude, 1);
 		Assert.Equal(4f, Ship(2).transform.position.x, 3);
+		// player 1's pad goes to player 2: the mouse pointer aims for him
+		Rewired.ReInput.players.GetPlayer(1).controllers.AddController(Rewired.ReInput.players.GetPlayer(0).controllers.Joysticks[0], true);
+		Type("wait 0.5");
+		Assert.Same(ship, GameObject.Find("MousePointer").GetComponent<MousePointerCtrl>().playerInput);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]

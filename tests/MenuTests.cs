@@ -98,6 +98,7 @@ public class MenuTests : GameTest
 		Assert.Equal("4", DetailValue(0, 1));
 		Confirm();
 		Push("MenuX", 1);
+		Assert.Equal("YES", Find<MultiplayerMainMenuCtrl>().buttons[0].GetComponentsInChildren<MenuDetailCtrl>()[2].valueLabel.GetComponent<LanguageSwitch>().localizationID);
 		Confirm(3f);
 		Assert.Equal("ShipSelector", Application.loadedLevelName);
 		Assert.Equal(Structures.WinType.Tournament, Registry.tournament.winType);

@@ -49,6 +49,12 @@ public class ProgressTests : GameTest
 		Assert.Equal(12, GameProgression.Count(GameProgression.Stat.ShotsFired));
 		Assert.Equal(3, GameProgression.Count(GameProgression.Stat.AsteroidsDestroyed));
 		Assert.True(GameProgression.Count(GameProgression.Stat.AchievementsUnlocked) > 0);
+
+		// a save that cannot be read is an error, not a new save
+		File.Delete(Path.Combine(saveFolder, "saveData"));
+		Directory.CreateDirectory(Path.Combine(saveFolder, "saveData"));
+		StartGame("Credits");
+		Assert.Contains(Host.Errors, e => e.Contains("UnauthorizedAccessException"));
 	}
 
 	// ---- J40 ----
@@ -195,7 +201,7 @@ public class ProgressTests : GameTest
 		names.username.text = "SpaceBrawlerChampion";
 		names.maxTextAreaSize = 4f;
 		label.SendMessage("FormatText", SendMessageOptions.RequireReceiver);
-		Assert.Equal("SpaceBra...", names.username.text);
+		Assert.Equal("Space...", names.username.text);
 	}
 
 	[Fact]

@@ -328,6 +328,9 @@ public class SpecialTests : GameTest
 		Assert.False(mine);
 		Assert.Equal(Tuning("Deployer", "mineDamage"), Taken(p2));
 		Assert.Equal(p1.cannonCtrl.specialEnergyCost, SpecialEnergy());
+		// a bot's shot (AIWeapon calls AIFire) is paid once too
+		p1.cannonCtrl.GetComponent<DeployerCtrl>().AIFire();
+		Assert.Equal(2 * p1.cannonCtrl.specialEnergyCost, SpecialEnergy());
 	}
 
 	// No cannon of the selector carries the alpha gaiser: the test puts it on the deployer's cannon, as an inspector would.
@@ -352,6 +355,8 @@ public class SpecialTests : GameTest
 		p2.transform.position = new Vector3(6f, 4f, 0f);
 		Type("wait " + Tuning("AlphaGaiser", "turretLife"));
 		Assert.False(turret);
+		gaiser.AIFire();
+		Assert.Equal(2 * p1.cannonCtrl.specialEnergyCost, SpecialEnergy());
 	}
 
 	// ---- energy rules ----
@@ -614,5 +619,12 @@ public class SpecialTests : GameTest
 		Assert.Single(Active<DamageExplosion>());
 		Assert.Equal(1, Registry.lastMatchPlayersStats[0].powerUpsDestroyed);
 		Assert.Null(p1.GetComponent<PowerUpShield>());
+
+		Type("wait 1");
+		GameObject refill = Registry.gameSetup.GetComponent<RandomSpawnCtrl>().Spawn((GameObject)Resources.Load("PowerUps/PowerUpRefill"), true,
+			PositionTypeEnum.custom, Vector2.zero);
+		Type("1 BasicFire", "wait 0.3");
+		Assert.False(refill);
+		Assert.Contains(Active<DamageExplosion>(), e => e.type == DamageExplosion.DamageType.Both);
 	}
 }

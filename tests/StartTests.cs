@@ -14,6 +14,9 @@ public class StartTests : GameTest
 		Assert.True(Registry.tuningDB.ContainsKey("CannonConversion"));
 		Assert.Equal("Multiplayer", LocalizationDataLoader.GetLocalizatedKey("MAINMENU_MULTIPLAYER"));
 		Assert.Empty(Host.Errors);
+		// a wait typed without its seconds shows the commands and goes on
+		Assert.True(Program.Run("wait"));
+		Assert.True(Program.Run("wait soon"));
 	}
 
 	[Fact]

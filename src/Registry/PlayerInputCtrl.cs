@@ -276,10 +276,10 @@ public class PlayerInputCtrl : MonoBehaviour {
 		//piece of code for keyboard support for windows
 		if(player==null){
 			player = ReInput.players.GetPlayer((int)playerNumber-1);
-			if(player.controllers.joystickCount==0 && playerNumber==ISWBPlayer.P01 && !isBot){
-				mousePointer = GameObject.Find("MousePointer").GetComponent<MousePointerCtrl>();
-				mousePointer.playerInput = this;
-			}
+		}
+		if(mousePointer==null && player.controllers.joystickCount==0 && playerNumber==ISWBPlayer.P01 && !isBot){
+			mousePointer = GameObject.Find("MousePointer").GetComponent<MousePointerCtrl>();
+			mousePointer.playerInput = this;
 		}
 
 		if (life <= 0)
@@ -540,7 +540,7 @@ public class PlayerInputCtrl : MonoBehaviour {
 			if(!isBot){
 				GameUtils.RumbleController(playerNumber,ControllerCtrl.RumbleIntensity.Medium,0.3f);
 			}
-			if(lastHitBy>-1){
+			if(lastHitBy>-1 && lastHitBy != playerIntNum){
 				Registry.lastMatchPlayersStats[lastHitBy].damageCausedToOtherPlayers+=damageAmount;
 				Registry.lastMatchPlayersStats[playerIntNum].damageTakenFromOtherPlayers+=damageAmount;
 			}
@@ -702,8 +702,10 @@ public class PlayerInputCtrl : MonoBehaviour {
 
 		if(other.collider.tag=="SpikeShip" || other.collider.tag == "Shield"  || other.collider.tag == "Saber"){
 			float damage = other.collider.tag == "Saber"?other.gameObject.GetComponentInChildren<LightSaberCtrl>().damage:other.gameObject.GetComponent<PlayerInputCtrl>().impactDamage;
-			Registry.lastMatchPlayersStats[playerIntNum].damageTakenFromOtherPlayers+=damage;
-			Registry.lastMatchPlayersStats[other.gameObject.GetComponent<PlayerInputCtrl>().playerIntNum].damageCausedToOtherPlayers+=damage;
+			if(shieldActive && other.collider.tag != "Saber"){ //else Damage counts it
+				Registry.lastMatchPlayersStats[playerIntNum].damageTakenFromOtherPlayers+=damage;
+				Registry.lastMatchPlayersStats[other.gameObject.GetComponent<PlayerInputCtrl>().playerIntNum].damageCausedToOtherPlayers+=damage;
+			}
 			lastHitBy = other.gameObject.GetComponent<PlayerInputCtrl>().playerIntNum;
 			gameObject.PlaySound(other.collider.tag == "Saber"?"spadaLaser/spadalaserColpo1.1":"impatto/impact1.1",true,0.2f);
 			this.Damage(damage,other.collider.tag == "Saber");

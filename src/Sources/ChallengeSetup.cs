@@ -749,7 +749,7 @@ public class ChallengeSetup : MonoBehaviour
             {
                 Registry.lastChallengeResult.rank = RankEnum.A;
             }
-			else if( missionTime <= fooTime * 1.5f )
+			else if( missionTime <= fooTime * 1.75f )
 			{
 				Registry.lastChallengeResult.rank = RankEnum.B;
 			}

@@ -388,7 +388,7 @@ public class AIWeapon : MonoBehaviour {
 	public void Fire () {
 		//Is it worth firing special?
 		bool fireSpecial = isPlayerBot && hasSpecial
-							&& (target.tag =="Ship" || (playerCtrl.energy / playerCtrl.maxEnergy) > specialForNormalTreshold 
+							&& (target != null && target.tag =="Ship" || (playerCtrl.energy / playerCtrl.maxEnergy) > specialForNormalTreshold 
 							&& cannonCtrl.specialEnergyCost * 2 < playerCtrl.energy) 
 							&& playerCtrl.energy >= cannonCtrl.specialEnergyCost 
 							&& specialCurrentCoolDown <= 0;
@@ -505,7 +505,7 @@ public class AIWeapon : MonoBehaviour {
 								clonedGo.GetComponent<BulletCtrl>().owner = null;
 								break;
 							case DamageableObj.ObjectTypes.Player:
-								clonedGo.layer = damageableObj.owner.gameObject.layer;
+								clonedGo.layer = damageableObj.owner != null ? damageableObj.owner.gameObject.layer : LayerMask.NameToLayer("AlienBullet");
 								clonedGo.GetComponent<SpriteRenderer>().color = bulletColor;
 								clonedGo.GetComponent<BulletCtrl>().owner = damageableObj.owner;
 								break;

@@ -58,8 +58,9 @@ public class DownloadedData : MonoBehaviour {
 			ulong since = sd.GetLong("DownloadedData.TimeStamp", 0);
 			impl.DownloadData(since, (bytes, newTimestamp) => {
 				if(bytes != null) {
-					sd.SetLong("DownloadedData.TimeStamp", newTimestamp);
 					LoadBytes(bytes, "downloaded data");
+					if(sd.DownloadedData == bytes)
+						sd.SetLong("DownloadedData.TimeStamp", newTimestamp);
 				}
 			});
 		}

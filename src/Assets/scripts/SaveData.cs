@@ -106,6 +106,10 @@ public class SaveData
 				if (length >= 0)
 				{
 					saveData.DownloadedData = reader.ReadBytes(length);
+					if (saveData.DownloadedData.Length != length)
+					{
+						throw new EndOfStreamException();
+					}
 				}
 			}
 		}

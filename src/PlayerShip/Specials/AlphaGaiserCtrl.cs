@@ -15,8 +15,6 @@ public class AlphaGaiserCtrl : SpecialBase {
 		base.Fire();
 
 		cannonCtrl.currentCoolDown = cannonCtrl.fireCoolDown;
-		Registry.lastMatchPlayersStats [playerInputCtrl.playerIntNum].energyUsedForSpecial += cannonCtrl.specialEnergyCost;
-		playerInputCtrl.energy -= cannonCtrl.specialEnergyCost;
 		
 		Fire ();
 		

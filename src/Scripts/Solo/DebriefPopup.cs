@@ -95,12 +95,12 @@ public class DebriefPopup : MonoBehaviour {
             cannon.SetLayerRecursively(gameObject.layer);
             GameUtils.ColorizeSprite(cannon, color01, true, "Colorizable");
         } else {
-            unlockedName = "None";
+            unlockedName = LocalizationDataLoader.GetLocalizatedKey("CHALLENGMENU_NONE");
             shipCircle.SetActive(false);
         }
 
         
-        unlockedTech.text = LocalizationDataLoader.GetLocalizatedKey("CHALLENGMENU_NONE");
+        unlockedTech.text = unlockedName;
 
         gameObject.SetActive(true);
         GetComponent<Animation>().Play("DebriefIntro");

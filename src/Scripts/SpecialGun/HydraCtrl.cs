@@ -86,7 +86,7 @@ public class HydraCtrl : SpecialBase {
 		{
 			currentSideRotation += Time.deltaTime;
 			sideCannonLeft.transform.localRotation = Quaternion.Euler(0, 0, sideCannonLeft.transform.rotation.z + MathUtils.TriangleWave(currentSideRotation) * 20 - 20);
-			sideCannonRight.transform.localRotation = Quaternion.Euler(0, 0, sideCannonLeft.transform.rotation.z + MathUtils.TriangleWave(currentSideRotation) * -20 + 20);
+			sideCannonRight.transform.localRotation = Quaternion.Euler(0, 0, sideCannonRight.transform.rotation.z + MathUtils.TriangleWave(currentSideRotation) * -20 + 20);
 		}
 
 		if(playerInputCtrl.player.GetButton(GamePadAction.Gameplay.Button.SpecialFire) && playerInputCtrl.energy >= cannonCtrl.specialEnergyCost && currentCoolDown <= 0)

@@ -144,12 +144,12 @@ public class AIMovement : MonoBehaviour
     {
         if (Mathf.Abs(transform.position.x - targetPosition.x) > Registry.screenRect.width / 2f)
         {
-            targetPosition.x = transform.position.x + (transform.position.x - targetPosition.x);
+            targetPosition.x += transform.position.x > targetPosition.x ? Registry.screenRect.width : -Registry.screenRect.width;
         }
 
         if (Mathf.Abs(transform.position.y - targetPosition.y) > Registry.screenRect.height / 2f)
         {
-            targetPosition.y = transform.position.y + (transform.position.y - targetPosition.y);
+            targetPosition.y += transform.position.y > targetPosition.y ? Registry.screenRect.height : -Registry.screenRect.height;
         }
     }
 
@@ -205,7 +205,7 @@ public class AIMovement : MonoBehaviour
                         angleToTarget = MathUtils.GetAngleRad(transform.position, targetPosition);
 
 
-                        if (isPlayerBot && targetGO.tag != "Ship" && isEnemyPlayerInSight)
+                        if (isPlayerBot && (targetGO == null || targetGO.tag != "Ship") && isEnemyPlayerInSight)
                         {
                             if ((playerCtrl.energy > playerCtrl.maxEnergy * playerCtrl.energyTreshold && !playerCtrl.turboActive)
                         || (playerCtrl.energy > playerCtrl.turboCost * Time.deltaTime && playerCtrl.turboActive))
@@ -239,8 +239,8 @@ public class AIMovement : MonoBehaviour
                         }
                         else
                         {
-                            accelerationForce.x = Mathf.Cos(-angleToTarget);
-                            accelerationForce.y = Mathf.Sin(angleToTarget);
+                            accelerationForce.x = -Mathf.Cos(angleToTarget);
+                            accelerationForce.y = -Mathf.Sin(angleToTarget);
                             state = MovementStates.Idle;
                         }
                         break;

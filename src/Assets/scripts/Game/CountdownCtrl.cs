@@ -24,8 +24,13 @@ public class CountdownCtrl : MonoBehaviour {
 	public GameObject c2;
 	public GameObject c1;
 
+	private Vector3 sxNWPosition;
+	private Vector3 dxNWPosition;
+
 	// Use this for initialization
 	void Start () {
+		sxNWPosition = sxNW.transform.position;
+		dxNWPosition = dxNW.transform.position;
 		HideAll();
 	}
 
@@ -54,6 +59,8 @@ public class CountdownCtrl : MonoBehaviour {
 		goNW2.gameObject.transform.localScale = Vector3.one;
 		sxNW.gameObject.transform.localScale = Vector3.one;
 		dxNW.gameObject.transform.localScale = Vector3.one;
+		sxNW.transform.position = sxNWPosition;
+		dxNW.transform.position = dxNWPosition;
 		
 		iTween.FadeTo(goNW1,1.0f,0.01f);
 		iTween.FadeTo(goNW2,1.0f,0.01f);

@@ -162,6 +162,7 @@ public class DrawGamePopupCtrl : MonoBehaviour {
 				case SelectionMenu.B_Yes:
 					AnalyticsData.Trace(AnalyticsData.GamePlayEvent.Draw_Game.ToString() + ":Peace");
 					Close();
+					state = DrawGameStates.Closing;
 					break;
 				}
 			}

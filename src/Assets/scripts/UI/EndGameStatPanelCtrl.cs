@@ -537,8 +537,8 @@ public class EndGameStatPanelCtrl : MonoBehaviour
         powerUp_taken.color = (CompareToOthers("powerUpsTaken", true) == 1 ? winColor : (CompareToOthers("powerUpsTaken", true) == 0 ? loseColor : this.powerUp_taken.color));
         powerUp_destroyed.text = Registry.lastMatchPlayersStats[playerIndex-1].powerUpsDestroyed.ToString();
         powerUp_destroyed.color = (CompareToOthers("powerUpsDestroyed", true) == 1 ? winColor : (CompareToOthers("powerUpsDestroyed", true) == 0 ? loseColor : this.powerUp_destroyed.color));
-        lifetime.text = Mathf.Floor(Registry.lastMatchPlayersStats[playerIndex - 1].timeInGame / 60).ToString("00") + ":" + (Registry.lastMatchPlayersStats[playerIndex - 1].timeInGame % 60).ToString("00");
-        lifetime.color = (CompareToOthers("powerUpsDestroyed", true) == 1 ? winColor : (CompareToOthers("timeInGame", true) == 0 ? loseColor : this.lifetime.color));       
+        lifetime.text = Mathf.Floor(Registry.lastMatchPlayersStats[playerIndex - 1].timeInGame / 60).ToString("00") + ":" + Mathf.Floor(Registry.lastMatchPlayersStats[playerIndex - 1].timeInGame % 60).ToString("00");
+        lifetime.color = (CompareToOthers("timeInGame", true) == 1 ? winColor : (CompareToOthers("timeInGame", true) == 0 ? loseColor : this.lifetime.color));       
 
         CollectPoints();
         CheckAchivements();

@@ -157,10 +157,13 @@ public class MenuButtonOptions : MenuButton
                 break;
         }
 
+        if (valueLabel == null)
+            yield break;
         valueLabel.text = String.Empty;
         yield return new WaitForSeconds(0.1f);
         valueLabel.text = optionDesc.Value(selectedValue);
-        valueLabel.GetComponent<LanguageSwitch>().localizationID = optionDesc.GetLocKey(selectedValue);
+        if (valueLabel.GetComponent<LanguageSwitch>() != null)
+            valueLabel.GetComponent<LanguageSwitch>().localizationID = optionDesc.GetLocKey(selectedValue);
     }
     
     void PostUpdateResolution()

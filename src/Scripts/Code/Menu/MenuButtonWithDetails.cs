@@ -86,9 +86,9 @@ public class MenuButtonWithDetails : MenuButton
 
 		var animator = new GUIAnimator();
         var hidePos = Vector3.zero;
-        if (numVisibleDetails > 0)
+        if (numVisibleDetails > 1)
         {
-            var lastDetail = detailsCtrl[numVisibleDetails - 1];
+            var lastDetail = detailsCtrl[numVisibleDetails - 2];
             hidePos = lastDetail.transform.localPosition;
         }
         animator.AddTranslation(ctrl.transform, hidePos);

@@ -61,7 +61,7 @@ public class MenuDetailCtrl : MonoBehaviour
 
     public void UpdateValue()
     {
-		valueLabel.GetComponent<LanguageSwitch>().localizationID = selectedValue == 0 ? valueLabel.GetComponent<LanguageSwitch>().localizationID : string.Empty;
+		valueLabel.GetComponent<LanguageSwitch>().localizationID = desc.GetLocKey(selectedValue);
         valueLabel.text = desc.Value(selectedValue);
         leftArrow.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
         rightArrow.transform.localScale = new Vector3(-1.0f, 1.0f, 1.0f);

@@ -78,7 +78,6 @@ public class OptionMainMenuCtrl : MenuBase
         Vector3 translation = new Vector3(20 * direction, 0, 0);
         Vector3 titlePos = new Vector3(0.4625702f, 3.539944f, -2f);
         exitPage.title.transform.localPosition = titlePos;
-        enterPage.title.transform.localPosition = titlePos - translation;
         for (int i = 0; i < buttons.Length; ++i)
         {
             Vector3 buttonPos = exitPage.buttons[i].transform.localPosition;
@@ -93,6 +92,7 @@ public class OptionMainMenuCtrl : MenuBase
             }
         }
         enterPage.gameObject.SetActive(true);
+        enterPage.title.transform.localPosition = titlePos - translation;
         GetComponentInParent<MenuDirector>().UpdateLanguage();
 
         {

@@ -58,7 +58,7 @@ public class SpaceWrap : MonoBehaviour {
 				}
 			}
 		
-			if (cloneWrap){
+			if (cloneWrap && lastWrapDirection != DirectionEnum.None){
 				validPosition = true;
 				enabled = false;
 				GameObject tempPlanet = (GameObject)(Instantiate(gameObject, tempPos, gameObject.transform.rotation));

@@ -72,7 +72,7 @@ public class SonicWaveCtrl : MonoBehaviour {
                 }
 
                 if (isSlingable) {
-                    other.transform.position += new Vector3(Random.Range(-sonicShakeAmount, sonicShakeAmount), 0, Random.Range(-sonicShakeAmount, sonicShakeAmount));
+                    other.transform.position += new Vector3(Random.Range(-sonicShakeAmount, sonicShakeAmount), Random.Range(-sonicShakeAmount, sonicShakeAmount), 0);
                 }
             }
         }

@@ -12,8 +12,10 @@ public class MenuButton : MonoBehaviour {
     // Use this for initialization
     protected void Start() {
         if (locID != string.Empty) {
-            normLabel.GetComponent<LanguageSwitch>().localizationID = locID;
-            pressedLabel.GetComponent<LanguageSwitch>().localizationID = locID;
+            if (normLabel != null)
+                normLabel.GetComponent<LanguageSwitch>().localizationID = locID;
+            if (pressedLabel != null)
+                pressedLabel.GetComponent<LanguageSwitch>().localizationID = locID;
             label = LocalizationDataLoader.GetLocalizatedKey(locID);
         }
         if (normLabel != null)
@@ -25,8 +27,10 @@ public class MenuButton : MonoBehaviour {
 
     public void UpdateLanguage() {
         if (locID != string.Empty) {
-            normLabel.GetComponent<LanguageSwitch>().localizationID = locID;
-            pressedLabel.GetComponent<LanguageSwitch>().localizationID = locID;
+            if (normLabel != null)
+                normLabel.GetComponent<LanguageSwitch>().localizationID = locID;
+            if (pressedLabel != null)
+                pressedLabel.GetComponent<LanguageSwitch>().localizationID = locID;
             label = LocalizationDataLoader.GetLocalizatedKey(locID);
         }
     }

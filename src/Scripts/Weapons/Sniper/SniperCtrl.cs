@@ -74,7 +74,7 @@ public class SniperCtrl : SpecialBase {
 		cannonCtrl.canFire = !isAiming;
 		specialCurrentCoolDown = cannonCtrl.currentCoolDown;
 
-		if(playerInputCtrl.player.GetButton (GamePadAction.Gameplay.Button.SpecialFire) && playerInputCtrl.energy >= cannonCtrl.specialEnergyCost && !isAiming){
+		if(playerInputCtrl.player.GetButton (GamePadAction.Gameplay.Button.SpecialFire) && playerInputCtrl.energy >= cannonCtrl.specialEnergyCost && !isAiming && cannonCtrl.currentCoolDown <= 0){
 			cannonCtrl.currentCoolDown = cannonCtrl.fireCoolDown;
 			Registry.lastMatchPlayersStats [playerInputCtrl.playerIntNum].energyUsedForSpecial += cannonCtrl.specialEnergyCost;
 			playerInputCtrl.energy -= cannonCtrl.specialEnergyCost;

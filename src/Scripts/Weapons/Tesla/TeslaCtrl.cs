@@ -173,7 +173,7 @@ public class TeslaCtrl : SpecialBase {//Tesla Class
 				if(tl.target == null){
 					BrokeLink (tl.target, true) ;
 					CheckLink ();
-					break;
+					return;
 				}
 			}
 

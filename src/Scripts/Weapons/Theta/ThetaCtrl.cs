@@ -113,7 +113,7 @@ public class ThetaCtrl : SpecialBase {//class ThetaCtrl : Special Base
 		
 		switch (fireMode){
 		case FireMode.rotate:
-			currentTargetOrb1Rotation += orbRotationSpeed;
+			currentTargetOrb1Rotation += orbRotationSpeed * Time.deltaTime;
 			currentTargetOrb2Rotation = currentTargetOrb1Rotation + Mathf.PI;
 			fireOrb1Rotation = currentTargetOrb1Rotation * Mathf.Rad2Deg + 270; //Align to the Y axis
 			fireOrb2Rotation = currentTargetOrb2Rotation * Mathf.Rad2Deg + 270;

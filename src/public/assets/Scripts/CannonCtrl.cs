@@ -41,7 +41,7 @@ public class CannonCtrl : MonoBehaviour {
 
 		gameObject.ColorizeSprite(playerInputCtrl.color, true, "Colorizable");
 		sprites = gameObject.GetComponentsInChildren<SpriteRenderer>();
-		aimArrow = transform.FindChild("pointer_2").gameObject;
+		aimArrow = transform.FindChild("pointer_2") != null ? transform.FindChild("pointer_2").gameObject : null;
 		if (aimArrow != null) {
 			aimArrow.SetActive(Registry.aimArrow);
 		} 

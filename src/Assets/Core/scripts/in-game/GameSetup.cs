@@ -604,6 +604,7 @@ public class GameSetup : MonoBehaviour
             inGamePlayers.ForEach(o => o.shieldActive = false);
             countdown.ShowGo();
             Registry.gameSetup.isGameStarted = true;
+            AnalyticsData.Trace(AnalyticsData.GamePlayEvent.Brawl_Begins.ToString());
             Invoke("StartStep", 1f);
             Registry.gameStartTime = Time.time;
         }
@@ -907,7 +908,6 @@ public class GameSetup : MonoBehaviour
             }
         }
 
-        AnalyticsData.Trace(AnalyticsData.GamePlayEvent.Brawl_Begins.ToString());
         AnalyticsData.Trace(AnalyticsData.GamePlayEvent.Brawl_Ends.ToString());
         GameUtils.ChangeScene("GameStats", true, true);
         enabled = false;

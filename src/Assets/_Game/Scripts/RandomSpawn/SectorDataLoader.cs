@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 public class SectorDataLoader : MonoBehaviour {
 	
@@ -22,8 +23,8 @@ public class SectorDataLoader : MonoBehaviour {
 		return new SectorSettings {
 			mapSize = (Structures.MapSizeEnum) (int) Enum.Parse(typeof(Structures.MapSizeEnum), data.GetValue("Settings>0>MapSize>0>_text")),
 			difficulty = (Structures.DifficultyEnum) (int) Enum.Parse(typeof(Structures.DifficultyEnum), data.GetValue("Settings>0>Difficulty>0>_text")),
-			ambientColor = new Color( float.Parse(data.GetValue("Settings>0>AmbientColor>0>_text").Split('|')[0]) / 255, float.Parse(data.GetValue("Settings>0>AmbientColor>0>_text").Split('|')[1]) / 255, float.Parse(data.GetValue("Settings>0>AmbientColor>0>_text").Split('|')[2]) / 255),
-			backColor = new Color( float.Parse(data.GetValue("Settings>0>BackColor>0>_text").Split('|')[0]) / 255, float.Parse(data.GetValue("Settings>0>BackColor>0>_text").Split('|')[1]) / 255, float.Parse(data.GetValue("Settings>0>BackColor>0>_text").Split('|')[2]) / 255)
+			ambientColor = new Color( float.Parse(data.GetValue("Settings>0>AmbientColor>0>_text").Split('|')[0], CultureInfo.InvariantCulture) / 255, float.Parse(data.GetValue("Settings>0>AmbientColor>0>_text").Split('|')[1], CultureInfo.InvariantCulture) / 255, float.Parse(data.GetValue("Settings>0>AmbientColor>0>_text").Split('|')[2], CultureInfo.InvariantCulture) / 255),
+			backColor = new Color( float.Parse(data.GetValue("Settings>0>BackColor>0>_text").Split('|')[0], CultureInfo.InvariantCulture) / 255, float.Parse(data.GetValue("Settings>0>BackColor>0>_text").Split('|')[1], CultureInfo.InvariantCulture) / 255, float.Parse(data.GetValue("Settings>0>BackColor>0>_text").Split('|')[2], CultureInfo.InvariantCulture) / 255)
 		};
 	}
 	
@@ -43,22 +44,23 @@ public class SectorDataLoader : MonoBehaviour {
 				newObj.maxNumElements = int.Parse (node.GetValue("max>0>_text"));
 				newObj.positionType = (PositionTypeEnum) (int) Enum.Parse(typeof(PositionTypeEnum), node.GetValue("positionType>0>_text"));
 				if (node.GetNodeList("rotation") != null) {
-					newObj.customRotation = float.Parse (node.GetValue("rotation>0>_text"));
+					newObj.customRotation = float.Parse (node.GetValue("rotation>0>_text"), CultureInfo.InvariantCulture);
 				}
 				if (node.GetNodeList("IsKinematic") != null) {
 					newObj.isKinematic = bool.Parse (node.GetValue("IsKinematic>0>_text"));
 				}
 				if (node.GetNodeList("size") != null) {
-					newObj.customSize = float.Parse (node.GetValue("size>0>_text"));
+					newObj.customSize = float.Parse (node.GetValue("size>0>_text"), CultureInfo.InvariantCulture);
 				}
 				if (newObj.positionType == PositionTypeEnum.custom) {
-					newObj.customPosition = new Vector2( float.Parse (node.GetValue("x>0>_text")), float.Parse (node.GetValue("y>0>_text")) );
+					newObj.customPosition = new Vector2( float.Parse (node.GetValue("x>0>_text"), CultureInfo.InvariantCulture), float.Parse (node.GetValue("y>0>_text"), CultureInfo.InvariantCulture) );
 				}
 				newObj.onScreen = bool.Parse (node.GetValue("onScreen>0>_text"));
 				
 				newObj.customProperties = new List<CustomPropertyDetail>();
 				if (node.GetNodeList("Component") != null) {
 					foreach (XMLNode component in node.GetNodeList("Component")) {
+						if (component.GetNodeList("param") == null) continue;
 						foreach (XMLNode param in component.GetNodeList("param")) {
 							CustomPropertyDetail detail = new CustomPropertyDetail();
 							
@@ -96,13 +98,14 @@ public class SectorDataLoader : MonoBehaviour {
 					newObj.isUnique = bool.Parse (node.GetValue("isUnique>0>_text"));
 				}
 				if (newObj.positionType == PositionTypeEnum.custom) {
-					newObj.customPosition = new Vector2( float.Parse (node.GetValue("x>0>_text")), float.Parse (node.GetValue("y>0>_text")) );
+					newObj.customPosition = new Vector2( float.Parse (node.GetValue("x>0>_text"), CultureInfo.InvariantCulture), float.Parse (node.GetValue("y>0>_text"), CultureInfo.InvariantCulture) );
 				}
 				newObj.onScreen = bool.Parse (node.GetValue("onScreen>0>_text"));
 				
 				newObj.customProperties = new List<CustomPropertyDetail>();
 				if (node.GetNodeList("Component") != null) {
 					foreach (XMLNode component in node.GetNodeList("Component")) {
+						if (component.GetNodeList("param") == null) continue;
 						foreach (XMLNode param in component.GetNodeList("param")) {
 							CustomPropertyDetail detail = new CustomPropertyDetail();
 							
@@ -141,13 +144,14 @@ public class SectorDataLoader : MonoBehaviour {
 					newObj.isUnique = bool.Parse (node.GetValue("isUnique>0>_text"));
 				}
 				if (newObj.positionType == PositionTypeEnum.custom) {
-					newObj.customPosition = new Vector2( float.Parse (node.GetValue("x>0>_text")), float.Parse (node.GetValue("y>0>_text")) );
+					newObj.customPosition = new Vector2( float.Parse (node.GetValue("x>0>_text"), CultureInfo.InvariantCulture), float.Parse (node.GetValue("y>0>_text"), CultureInfo.InvariantCulture) );
 				}
 				newObj.onScreen = bool.Parse (node.GetValue("onScreen>0>_text"));
 				
 				newObj.customProperties = new List<CustomPropertyDetail>();
 				if (node.GetNodeList("Component") != null) {
 					foreach (XMLNode component in node.GetNodeList("Component")) {
+						if (component.GetNodeList("param") == null) continue;
 						foreach (XMLNode param in component.GetNodeList("param")) {
 							CustomPropertyDetail detail = new CustomPropertyDetail();
 							

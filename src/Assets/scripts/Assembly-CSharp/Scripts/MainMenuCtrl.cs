@@ -97,7 +97,7 @@ public class MainMenuCtrl : MonoBehaviour
             case Structures.WinType.Champion:
                 menuRounds.SetActive(true);
                 menuTeamMode.SetActive(true);
-                menuBounties.SetActive(true);
+                menuBounties.SetActive(!teamModeEnable);
                 GameUtils.SetShadowedText(t_rounds_title, currentWinType == Structures.WinType.Tournament ? "ROUNDS" : "SCORE");
                 SelectMatchNum(currentWinType == Structures.WinType.Tournament ? 3 : 10);
                 maxMatch = currentWinType == Structures.WinType.Tournament ? 10 : 100;

@@ -19,6 +19,11 @@ public class SceneInit : MonoBehaviour
 		Registry.controllerCtrl.Init();
 		ReInput.ControllerConnectedEvent += ControllerEvent;
 	}
+
+	void OnDestroy()
+	{
+		ReInput.ControllerConnectedEvent -= ControllerEvent;
+	}
 	
 	public void ControllerEvent(ControllerStatusChangedEventArgs arg)
 	{

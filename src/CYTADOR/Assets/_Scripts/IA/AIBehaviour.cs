@@ -148,6 +148,7 @@ public class AIBehaviour : MonoBehaviour {
         GameObject asteroid = null;
         var bckg = LayerMask.NameToLayer("Background");
         foreach (var a in GameObject.FindGameObjectsWithTag("Asteroid")) {
+            if (a.GetComponent<AsteroidCtrl>() == null) continue;
             if (a.layer != bckg && a.GetComponent<AsteroidCtrl>().sizeClass == AsteroidCtrl.SizeClass.BIG && minDistance < Vector2.Distance(transform.position, a.transform.position)) {
                 minDistance = Vector2.Distance(transform.position, a.transform.position);
                 asteroid = a.gameObject;

@@ -104,6 +104,7 @@ public class WinnerPopupCtrl : MonoBehaviour {
 		public void ShowTeam(Structures.TeamEnum teamID) {
 
 				ShowAll();
+				isPositive = true;
 
                 for(int f=0; f<playerSprites.Length; f++) {
                         playerSprites[f].SetActive(false);
@@ -136,6 +137,7 @@ public class WinnerPopupCtrl : MonoBehaviour {
 		}
 
 		public void Show(int playerIndex) {
+				isPositive = true;
 
                 team1GO.SetActive(false);
                 team2GO.SetActive(false);

@@ -171,6 +171,11 @@ public class GenericPowerUp : MonoBehaviour
 					damageExpInst.GetComponent<DamageExplosion> ().damage = energyInstantRecharge;
 					damageExpInst.GetComponent<DamageExplosion> ().type = DamageExplosion.DamageType.Energy;
 					break;
+
+				case PowerUpType.Refill:
+					damageExpInst.GetComponent<DamageExplosion> ().damage = lifeInstantRecharge;
+					damageExpInst.GetComponent<DamageExplosion> ().type = DamageExplosion.DamageType.Both;
+					break;
 			}
 			
 			Destroy(this.gameObject);

@@ -16,9 +16,9 @@ public class XBoxOneUserNameController : MonoBehaviour {
 
 		string initial = username.text;
 
-		while(username.GetComponent<Renderer>().bounds.size.x > maxTextAreaSize) {
+		while(username.GetComponent<Renderer>().bounds.size.x > maxTextAreaSize && initial.Length > 0) {
 			initial = initial.Substring(0, initial.Length-1);
-			username.text = initial;
+			username.text = initial + "...";
 		}
 
 		username.text = initial + "...";

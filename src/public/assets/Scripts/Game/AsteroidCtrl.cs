@@ -194,8 +194,7 @@ public class AsteroidCtrl : MonoBehaviour
 						if (isEnergized) 
 							Trophies.Instance.IncrementTrophyProgression(Trophy.LookWhatComes, 1);
 						
-						GameObject fake = new GameObject ();     
-						fake = (GameObject)Instantiate (gameObject);
+						GameObject fake = (GameObject)Instantiate (gameObject);
 						fake.GetComponent<AsteroidCtrl> ().enabled = false;
 						fake.SetActive(false);
 						Destroy (fake.GetComponent<WrapFX> ());

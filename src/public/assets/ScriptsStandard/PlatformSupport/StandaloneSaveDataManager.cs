@@ -14,12 +14,13 @@ public class StandaloneSaveDataManager : MonoBehaviour, SaveDataManagerImpl {
     }
 
     public void LoadDataBlock(Action<byte[]> completion) {
+        byte[] block = null;
         try {
-            completion(File.ReadAllBytes(Path()));
-        } catch (Exception) {
+            block = File.ReadAllBytes(Path());
+        } catch (FileNotFoundException) {
             //File doesn't exists
-            completion(null);
         }
+        completion(block);
     }
 
     public void SaveDataBlock(byte[] block, Action<bool> completion) {
