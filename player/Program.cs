@@ -54,10 +54,10 @@ public static class Program
 		default:
 			if (!int.TryParse(w[0], out player) || player < 0 || player > 4 || w.Length < 2)
 				break;
-			if (w.Length > 2 && !float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
-				break;
 			if (w.Length > 2)
 			{
+				if (!float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+					break;
 				Device(player).SetAxis(w[1], value);
 			}
 			else

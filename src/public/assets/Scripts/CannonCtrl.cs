@@ -41,7 +41,8 @@ public class CannonCtrl : MonoBehaviour {
 
 		gameObject.ColorizeSprite(playerInputCtrl.color, true, "Colorizable");
 		sprites = gameObject.GetComponentsInChildren<SpriteRenderer>();
-		aimArrow = transform.FindChild("pointer_2") != null ? transform.FindChild("pointer_2").gameObject : null;
+		Transform pointer = transform.FindChild("pointer_2");
+		aimArrow = pointer != null ? pointer.gameObject : null;
 		if (aimArrow != null) {
 			aimArrow.SetActive(Registry.aimArrow);
 		} 
