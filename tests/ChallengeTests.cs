@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Solo challenges (J35-J37): the SelectChallenge scene, a challenge played in the Game scene, the debrief on return.
+// Solo challenges: the SelectChallenge scene, a challenge played in the Game scene, the debrief on return.
 public class ChallengeTests : GameTest
 {
 	static SoloModeChallengeData.Challenge Challenge(int index)
@@ -51,7 +51,7 @@ public class ChallengeTests : GameTest
 	}
 
 	[Fact]
-	public void J35_ChoosingAChallengeShowsItsDetailsAndStartsIt()
+	public void ChoosingAChallengeShowsItsDetailsAndStartsIt()
 	{
 		OpenSelectChallenge();
 		Assert.Equal("First Flight", Text("SelectChallengePanel/challengeTitle"));
@@ -95,7 +95,7 @@ public class ChallengeTests : GameTest
 	}
 
 	[Fact]
-	public void J36_ReachingTheThreeBeaconsCompletesTheChallengeAndGoesBack()
+	public void ReachingTheThreeBeaconsCompletesTheChallengeAndGoesBack()
 	{
 		PlayChallenge(0);
 		GameObject ship = GameObject.Find("PlayerShip01");
@@ -192,7 +192,7 @@ public class ChallengeTests : GameTest
 	}
 
 	[Fact]
-	public void J37_TheDebriefShowsTheResultSavesItAndUnlocksTheNextTwoChallenges()
+	public void TheDebriefShowsTheResultSavesItAndUnlocksTheNextTwoChallenges()
 	{
 		StartGame("SelectChallenge");
 		Registry.lastChallengeResult = new ChallengeResult { index = 0, rank = RankEnum.A, time = 14.2f };

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Bots, hazards, sector spawns and the alien rush (J23, J24, J26, J27).
+// Bots, hazards, sector spawns and the alien rush.
 public class HazardTests : GameTest
 {
 	// Registry as the selector and the map leave it, one ship per letter (H human with the PeaGun, B bot with the bots' Shotgun),
@@ -74,7 +74,7 @@ public class HazardTests : GameTest
 		Type("release 1 BasicFire");
 	}
 
-	// ---- J23 bots ----
+	// ---- bots ----
 
 	[Fact]
 	public void BotsChaseAimAndFireAtTheOtherShips()
@@ -170,7 +170,7 @@ public class HazardTests : GameTest
 		Assert.All(pods, p => Assert.InRange(Vector3.Distance(p.transform.position, Ship(1).transform.position), 0.6f, 1.8f));
 	}
 
-	// ---- J24 hazards ----
+	// ---- hazards ----
 
 	[Fact]
 	public void AsteroidsHurtShipsBreakIntoTheirChildrenAndComeBackOffScreen()
@@ -344,7 +344,7 @@ public class HazardTests : GameTest
 		Assert.False(comet);
 	}
 
-	// ---- J26 sector spawns ----
+	// ---- sector spawns ----
 
 	[Fact]
 	public void TheSectorFileFillsTheArenaAndKeepsSpawning()
@@ -399,7 +399,7 @@ public class HazardTests : GameTest
 		Assert.Single(Named("AsteroidBig01"));
 	}
 
-	// ---- J27 alien rush ----
+	// ---- alien rush ----
 
 	[Fact]
 	public void AfterTheMatchTimeTheAlienRushAlertPlaysAndAliensComeToFight()

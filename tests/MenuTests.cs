@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The title menus (J3-J7): MainMenu and its legacy version, driven by typed input.
+// The title menus: MainMenu and its legacy version, driven by typed input.
 public class MenuTests : GameTest
 {
 	static T Find<T>() where T : UnityEngine.Object
@@ -35,7 +35,7 @@ public class MenuTests : GameTest
 		Type("wait 1");
 	}
 
-	// ---- J1, J3 ----
+	// ---- title menu ----
 
 	[Fact]
 	public void TitleMenuPlaysItsMusicMovesTheSelectionPansToTheChosenMenuAndChangesScene()
@@ -69,7 +69,7 @@ public class MenuTests : GameTest
 		Assert.Empty(Host.Errors);
 	}
 
-	// ---- J2 from the title ----
+	// ---- from the title ----
 
 	[Fact]
 	public void LeavingTheTitleForCreditsKeepsOnlyThePersistentObjects()
@@ -85,7 +85,7 @@ public class MenuTests : GameTest
 		Assert.Null(GameObject.Find("Director"));
 	}
 
-	// ---- J4 ----
+	// ---- multiplayer menu ----
 
 	[Fact]
 	public void ATournamentSetUpThroughItsDetailsLandsInTheShipSelector()
@@ -151,7 +151,7 @@ public class MenuTests : GameTest
 		Assert.True(Registry.tournament.randomRespawn);
 	}
 
-	// ---- J5 ----
+	// ---- options ----
 
 	[Fact]
 	public void AnOptionChangedAndLeftWithBackIsKeptAfterARestart()
@@ -181,7 +181,7 @@ public class MenuTests : GameTest
 		Assert.Equal("No", ((MenuButtonOptions)Find<OptionMainMenuCtrl>().buttons[2]).valueLabel.text);
 	}
 
-	// ---- J6 ----
+	// ---- quit window ----
 
 	[Fact]
 	public void TheQuitWindowPausesAnswersNoAndQuitsOnYes()
@@ -214,7 +214,7 @@ public class MenuTests : GameTest
 		Assert.Equal(1, Find<NewMainMenuCtrl>().selectedButton);
 	}
 
-	// ---- J7 ----
+	// ---- legacy menu ----
 
 	[Fact]
 	public void TheLegacyMenuSetsUpACooperativeGame()

@@ -13,12 +13,12 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Trophies, progression, downloaded data, analytics and the platform classes (J38-J40, J42, J43).
+// Trophies, progression, downloaded data, analytics and the platform classes.
 public class ProgressTests : GameTest
 {
 	const string ConfigHost = "downloads.example";
 
-	// ---- J38 ----
+	// ---- trophies ----
 
 	[Fact]
 	public void TrophyProgressionOfEachMatchIsSavedAndReadBackAfterARestart()
@@ -31,7 +31,7 @@ public class ProgressTests : GameTest
 		Assert.Equal(2, SaveDataManager.Instance.CurrentSave.GetInt("Trophy.WidowMaker.Progression", 0));
 	}
 
-	// ---- J39 ----
+	// ---- progression ----
 
 	[Fact]
 	public void ProgressionCountersAndThePeaGunUnlockSurviveARestart()
@@ -57,7 +57,7 @@ public class ProgressTests : GameTest
 		Assert.Contains(Host.Errors, e => e.Contains("UnauthorizedAccessException"));
 	}
 
-	// ---- J40 ----
+	// ---- downloaded data ----
 
 	[Fact]
 	public void AServedZipChangesAStringFromTheNextStart()
@@ -106,7 +106,7 @@ public class ProgressTests : GameTest
 		Assert.Equal("Multiplayer", LocalizationDataLoader.GetLocalizatedKey("MAINMENU_MULTIPLAYER"));
 	}
 
-	// ---- J42 ----
+	// ---- analytics ----
 
 	[Fact]
 	public void TheTitleMenuSendsTheSystemStatsAndDeferredEventsWaitForTheResume()
@@ -121,7 +121,7 @@ public class ProgressTests : GameTest
 		Assert.Contains("[GA] Players_Quantity 3", Printed(() => Trophies.Instance.StopDeferringTrophies()));
 	}
 
-	// ---- J43 ----
+	// ---- replay ----
 
 	[Fact]
 	public void AReplayOnTheTestMoviolaCallsBackAfterThreeSeconds()

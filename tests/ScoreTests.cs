@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// After the match (J31-J34): match stats, final scores, team scores, draw.
+// After the match: match stats, final scores, team scores, draw.
 public class ScoreTests : GameTest
 {
 	// What the brawl menu, the ship selector and a finished match leave in Registry: players 1..n (bots as flagged),

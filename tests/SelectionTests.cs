@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Before the match (J8-J13): ship selector, bots, bounties, teams, map, rules.
+// Before the match: ship selector, bots, bounties, teams, map, rules.
 public class SelectionTests : GameTest
 {
 	// Starts at a scene with Registry as the previous scene leaves it (the brawl menu, a finished round...).

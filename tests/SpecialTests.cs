@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Cannon specials (J18), hull passives (J19) and power-ups (J25) in a match, and the energy rules of the specials.
+// Cannon specials, hull passives and power-ups in a match, and the energy rules of the specials.
 public class SpecialTests : GameTest
 {
 	PlayerInputCtrl p1, p2;

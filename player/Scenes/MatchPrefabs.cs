@@ -5,7 +5,7 @@ using UnityEngine;
 
 public static class MatchPrefabs
 {
-	// The special of each cannon (issue 7 completes their fields and children).
+	// The special of each cannon (SpecialPrefabs.Special completes their fields and children).
 	static readonly Dictionary<Structures.ShipCannons, Type> Specials = new Dictionary<Structures.ShipCannons, Type>
 	{
 		{ Structures.ShipCannons.Vulcan, typeof(ThetaCtrl) }, { Structures.ShipCannons.Shotgun, typeof(ShotGunCtrl) },
@@ -144,7 +144,7 @@ public static class MatchPrefabs
 		return ship;
 	}
 
-	// The place for each hull's passive script and its parts (Bio, Grinder, Mectron, Omnilith, ProtoInGame, GoliathShield): issue 7 adds them here.
+	// The place for each hull's passive script and its parts (Bio, Grinder, Mectron, Omnilith, ProtoInGame, GoliathShield): SpecialPrefabs.Passive adds them here.
 	static void HullPassive(GameObject ship, Structures.ShipHulls hull)
 	{
 		SpecialPrefabs.Passive(ship, hull);
