@@ -26,7 +26,7 @@ public static class ChallengeScenes
 			b.With<Rigidbody2D>();
 			return b;
 		});
-		Build.Prefab("UI/summonFx", () => Build.Sprite("summonFx", (GameObject)null).gameObject);
+		Build.Prefab("UI/summonFx", () => Build.Sprite("summonFx", null).gameObject);
 	}
 
 	static void SelectChallenge()

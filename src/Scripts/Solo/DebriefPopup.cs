@@ -45,10 +45,10 @@ public class DebriefPopup : MonoBehaviour {
         title.transform.localScale = new Vector3(challenge.scales.x, 1, 1);
 
         rankIcon.sprite = rankSprites[(int)result.rank];
-        newRank.SetActive((int)result.rank < 6 && (int)result.rank < (int)oldRank);
+        newRank.SetActive(result.rank < RankEnum.F && result.rank < oldRank);
 
         int foundChallenges = 0;
-        if ((int)result.rank < 6) {
+        if (result.rank < RankEnum.F) {
             int resultTime = Mathf.RoundToInt(result.time);
             time.text = string.Format("{0:00}:{1:00}", resultTime / 60, resultTime % 60);
             newTime.SetActive(result.time < ctrl.CompletionTime);
@@ -74,7 +74,7 @@ public class DebriefPopup : MonoBehaviour {
         Color color01 = (Color)typeof(Registry).GetField("color01").GetValue(null);
         Color color01_2 = (Color)typeof(Registry).GetField("color01_2").GetValue(null);
 
-        if ((int)result.rank < 6 && challenge.shipUnlocked != Structures.ShipHulls.None && !GameProgression.IsUnlocked(challenge.shipUnlocked, null)) {
+        if (result.rank < RankEnum.F && challenge.shipUnlocked != Structures.ShipHulls.None && !GameProgression.IsUnlocked(challenge.shipUnlocked, null)) {
             unlockedName = challenge.shipUnlocked.Name();
             GameProgression.Unlock(challenge.shipUnlocked, null);
             GameObject ship = Instantiate(Resources.Load<GameObject>("ShipHullForSelection/" + challenge.shipUnlocked));
@@ -85,7 +85,7 @@ public class DebriefPopup : MonoBehaviour {
             GameUtils.ColorizeSprite(ship, color01, true, "Colorizable");
             GameUtils.ColorizeSprite(ship, color01_2, true, "Colorizable2");
 
-        } else if ((int)result.rank < 6 && challenge.weaponUnlocked != Structures.ShipCannons.None && !GameProgression.IsUnlocked(challenge.weaponUnlocked, null)) {
+        } else if (result.rank < RankEnum.F && challenge.weaponUnlocked != Structures.ShipCannons.None && !GameProgression.IsUnlocked(challenge.weaponUnlocked, null)) {
             unlockedName = challenge.weaponUnlocked.Name();
             GameProgression.Unlock(challenge.weaponUnlocked, null);
             GameObject cannon = Instantiate(Resources.Load<GameObject>("CannonForSelection/" + challenge.weaponUnlocked));

@@ -12,7 +12,7 @@ public class HarmRifleCtrl : SpecialBase {
     public override void Fire()
     {
 		currentCoolDown = coolDown;
-	    Registry.lastMatchPlayersStats[(int) playerInputCtrl.playerIntNum].energyUsedForSpecial += cannonCtrl.specialEnergyCost;
+	    Registry.lastMatchPlayersStats[playerInputCtrl.playerIntNum].energyUsedForSpecial += cannonCtrl.specialEnergyCost;
 	    playerInputCtrl.energy -= cannonCtrl.specialEnergyCost;
 		GameObject go = PoolManager.Pools[bulletGO.name].Spawn(bulletGO.name, cannonCtrl.barrelGO.transform.position, transform.rotation).gameObject;		
 		go.layer = LayerMask.NameToLayer(playerInputCtrl.playerNumber.ToString());

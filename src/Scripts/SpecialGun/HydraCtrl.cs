@@ -22,7 +22,7 @@ public class HydraCtrl : SpecialBase {
     {
 		currentCoolDown = coolDown;
         
-        Registry.lastMatchPlayersStats[(int) playerInputCtrl.playerIntNum].energyUsedForSpecial += cannonCtrl.specialEnergyCost;
+        Registry.lastMatchPlayersStats[playerInputCtrl.playerIntNum].energyUsedForSpecial += cannonCtrl.specialEnergyCost;
         playerInputCtrl.energy -= cannonCtrl.specialEnergyCost;
 
 	    if (isFrontFire)

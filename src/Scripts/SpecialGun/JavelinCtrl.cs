@@ -65,7 +65,7 @@ public class JavelinCtrl : SpecialBase {
 				bullet.GetComponent<BulletCtrl>().damage = deltaDamage;
 				bullet.GetComponent<BulletCtrl>().owner = playerInputCtrl;
 			}
-			Registry.lastMatchPlayersStats[(int)playerInputCtrl.playerIntNum].shotsToScore --;
+			Registry.lastMatchPlayersStats[playerInputCtrl.playerIntNum].shotsToScore --;
 		}
 	}
 
@@ -84,7 +84,7 @@ public class JavelinCtrl : SpecialBase {
 		    if (currentBullet == null || !currentBullet.activeSelf)
 		    {
 			    cannonCtrl.currentCoolDown = cannonCtrl.fireCoolDown;
-			    Registry.lastMatchPlayersStats[(int) playerInputCtrl.playerIntNum].energyUsedForSpecial += cannonCtrl.specialEnergyCost;
+			    Registry.lastMatchPlayersStats[playerInputCtrl.playerIntNum].energyUsedForSpecial += cannonCtrl.specialEnergyCost;
 			    playerInputCtrl.energy -= cannonCtrl.specialEnergyCost;
 				Fire();	
 				return;

@@ -140,7 +140,7 @@ public class MenuButtonOptions : MenuButton
                 currentWidht = Screen.width;
                 currentHeight = Screen.height;
                 currentFullscreen = sd.GetBool("Options.PC_Fullscreen", false);
-                float ratio = (float)((float) currentWidht / (float)currentHeight);
+                float ratio = ((float) currentWidht / (float)currentHeight);
                 if(Mathf.Abs(ratio - 1.7777f) > 0.1f)
                 {
                     if(ratio < 1.7777f)

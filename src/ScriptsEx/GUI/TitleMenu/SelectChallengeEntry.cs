@@ -89,7 +89,7 @@ public class SelectChallengeEntry : MonoBehaviour
         if (challenge.Rank != rank || challenge.Available != available)
         {
             GetComponent<Animation>().Play("EntryDisappear");
-            while (GetComponent<Animation>().GetComponent<Animation>().isPlaying)
+            while (GetComponent<Animation>().isPlaying)
             {
                 yield return null;
             }
@@ -97,7 +97,7 @@ public class SelectChallengeEntry : MonoBehaviour
             SetChallenge(challenge, ctrl);
 
             GetComponent<Animation>().Play("EntryAppear");
-            while (GetComponent<Animation>().GetComponent<Animation>().isPlaying)
+            while (GetComponent<Animation>().isPlaying)
             {
                 yield return null;
             }

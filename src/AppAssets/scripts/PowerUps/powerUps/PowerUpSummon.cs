@@ -5,7 +5,7 @@ public class PowerUpSummon : PowerUpBase {
     private int quantity;
 
 	public override void EffectOn(){
-		quantity = (int) Mathf.RoundToInt(Registry.tuningDB["PowerUpSummon"]["quantity"]);
+		quantity = Mathf.RoundToInt(Registry.tuningDB["PowerUpSummon"]["quantity"]);
 		playerInputCtrl.gameObject.PlaySound("powerup/powerUpSummon");
 		
 		for (int i = 0; i < quantity; i++){
