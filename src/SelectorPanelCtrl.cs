@@ -483,14 +483,14 @@ public class SelectorPanelCtrl : MonoBehaviour
 		
 	public void NextCannon(bool isForward=true)
 	{		
-		bool peapearm = false;
-		peapearm = GameProgression.IsUnlocked(Structures.ShipCannons.PeaGun);
+		bool peaGunUnlocked = false;
+		peaGunUnlocked = GameProgression.IsUnlocked(Structures.ShipCannons.PeaGun);
 		
 		if (!isForward)
 		{
 			cannonType = cannonType.Next();
 			
-			while(cannonType == Structures.ShipCannons.None || ( cannonType == Structures.ShipCannons.PeaGun && !peapearm))
+			while(cannonType == Structures.ShipCannons.None || ( cannonType == Structures.ShipCannons.PeaGun && !peaGunUnlocked))
 				cannonType = cannonType.Next();
 			
 			ChangeCannon(cannonType);
@@ -499,7 +499,7 @@ public class SelectorPanelCtrl : MonoBehaviour
 		
 		}else{
 			cannonType = cannonType.Prev();
-			while(cannonType == Structures.ShipCannons.None ||( cannonType == Structures.ShipCannons.PeaGun && !peapearm))
+			while(cannonType == Structures.ShipCannons.None ||( cannonType == Structures.ShipCannons.PeaGun && !peaGunUnlocked))
 				cannonType = cannonType.Prev();
 			
 			ChangeCannon(cannonType);

@@ -45,7 +45,7 @@ public class PlayerInputCtrl : MonoBehaviour {
 	private GameObject shieldGO;
 	public GameObject spikeGO;
 	private List<ParticleSystem> turboParticles;
-	private List<ParticleSystem> trialParticles;
+	private List<ParticleSystem> trailParticles;
 	public CannonCtrl cannonCtrl;
 	public GUI_PlayerStat playerStat;
 	private float currentFlashTime;
@@ -115,11 +115,11 @@ public class PlayerInputCtrl : MonoBehaviour {
 				turboFlares.Add(item.FindTaggedChild("Turbo").FindTaggedChild ("Flare").GetComponentInChildren<LensFlare>());
 			}
 		}
-		trialParticles = new List<ParticleSystem>();
+		trailParticles = new List<ParticleSystem>();
 		foreach (var item in gameObject.FindTaggedChilds("Trail")) {
 			GameObject trail = (GameObject)Instantiate(CacheUtils.GetGameObject("FX/ShipTrail"),item.transform.position,Quaternion.identity);
 			trail.transform.parent = item.transform;
-			trialParticles.AddRange(trail.GetComponentsInChildren<ParticleSystem>());
+			trailParticles.AddRange(trail.GetComponentsInChildren<ParticleSystem>());
 		}
 
 		var globalData = Registry.tuningDB["ShipConversion"];
@@ -188,7 +188,7 @@ public class PlayerInputCtrl : MonoBehaviour {
 		foreach (var item in shieldGO.GetComponentsInChildren<ParticleSystem>()) {
 			item.startColor = color;
 		}
-		foreach (var item in trialParticles) {
+		foreach (var item in trailParticles) {
 			item.startColor = GameUtils.CloneColor(color,0.01f);
 		}
 		foreach (var item in turboFlares) {
@@ -468,18 +468,18 @@ public class PlayerInputCtrl : MonoBehaviour {
 	
 	void UpdateCannon(){
 		if(cannonGO){
-			var tempPos = new Vector3(player.GetAxis(GamePadAction.Gameplay.Axis.AimHorizontal)*Time.deltaTime,player.GetAxis(GamePadAction.Gameplay.Axis.AimVertical)*Time.deltaTime,0);
+			var aimDir = new Vector3(player.GetAxis(GamePadAction.Gameplay.Axis.AimHorizontal)*Time.deltaTime,player.GetAxis(GamePadAction.Gameplay.Axis.AimVertical)*Time.deltaTime,0);
 			if(player.controllers.joystickCount==0 && playerNumber==ISWBPlayer.P01 && !isBot){
-				tempPos = mousePointer.transform.position-transform.position;
-				tempPos.z = 0;
+				aimDir = mousePointer.transform.position-transform.position;
+				aimDir.z = 0;
 			}
 			if(driveType==DriveType.Classic){
-				tempPos = Vector3.zero;
+				aimDir = Vector3.zero;
 			}
-			if (tempPos.magnitude > Registry.gameStickDeadZone)
+			if (aimDir.magnitude > Registry.gameStickDeadZone)
                 // cannon look at
             {
-				cannonAngle = (Mathf.Atan2(tempPos.y,tempPos.x) - Mathf.PI/2) * Mathf.Rad2Deg;
+				cannonAngle = (Mathf.Atan2(aimDir.y,aimDir.x) - Mathf.PI/2) * Mathf.Rad2Deg;
 				cannonGO.transform.rotation = Quaternion.Euler(0,0,cannonAngle);
 			}
 		}

@@ -22,10 +22,10 @@ public static class ChallengeDataLoader
 		{
 			return;
 		}
-		string text = string.Format("ChallengeData/{0}.xml", config);
+		string path = string.Format("ChallengeData/{0}.xml", config);
 
 		XMLParser parser = new XMLParser();
-		data = parser.Parse(DownloadedData.Instance.GetFile(text).ReadToEnd());
+		data = parser.Parse(DownloadedData.Instance.GetFile(path).ReadToEnd());
 		dataConfig = config;
 	}
 

@@ -103,15 +103,15 @@ public class ChallengeSetup : MonoBehaviour
     void RegisterEvents ()
     {
         //Registro gli eventi.
-        foreach ( string foo in Enum.GetNames(typeof(ChallengeEventTypeEnum)) )
+        foreach ( string eventName in Enum.GetNames(typeof(ChallengeEventTypeEnum)) )
         {
-            NotificationCenter.DefaultCenter.AddObserver( this, foo );
+            NotificationCenter.DefaultCenter.AddObserver( this, eventName );
         }
 
         //Registro le azioni.
-        foreach ( string foo in Enum.GetNames( typeof( ChallengeActionTypeEnum ) ) )
+        foreach ( string actionName in Enum.GetNames( typeof( ChallengeActionTypeEnum ) ) )
         {
-            NotificationCenter.DefaultCenter.AddObserver( this, foo );
+            NotificationCenter.DefaultCenter.AddObserver( this, actionName );
         }
     }
 
@@ -123,7 +123,6 @@ public class ChallengeSetup : MonoBehaviour
     void LoadAllChallengeData()
     {
         challengeSettings = ChallengeDataLoader.LoadSetting( Registry.tournament.challenge.config );
-        var test = challengeSettings.GetType();
 
         dialogs = ChallengeDataLoader.LoadDialogs( Registry.tournament.challenge.config );
         events = ChallengeDataLoader.LoadEvents( Registry.tournament.challenge.config );
@@ -142,80 +141,80 @@ public class ChallengeSetup : MonoBehaviour
         if ( canProcessEvent )
         {
             Log( "PROCESS " + eventType.ToString() + " WITH ID-LINK " + ( ( data != null ) ? ( ( data["ID"] != null ) ? data["ID"].ToString() : "NONE" ) : "NONE" ) );
-            foreach ( ChallengeEvent foo in events.FindAll( ( ele ) => { return ele.OnEvent == eventType; } ) )
+            foreach ( ChallengeEvent challengeEvent in events.FindAll( ( ele ) => { return ele.OnEvent == eventType; } ) )
             {
-                Log( "\tFIND Event with type " + eventType + " With ID-LINK " + ( foo.onParams.ContainsKey( "ID" ) ? foo.onParams["ID"].ToString() : "NONE" ) );
-                if ( foo.onParams.ContainsKey( "ID" ) && data != null && data["ID"] != null && foo.onParams["ID"].ToString() == data["ID"].ToString() )
+                Log( "\tFIND Event with type " + eventType + " With ID-LINK " + ( challengeEvent.onParams.ContainsKey( "ID" ) ? challengeEvent.onParams["ID"].ToString() : "NONE" ) );
+                if ( challengeEvent.onParams.ContainsKey( "ID" ) && data != null && data["ID"] != null && challengeEvent.onParams["ID"].ToString() == data["ID"].ToString() )
                 {
                     Log( "\t\tCALL ID-LINKED EVENT " + eventType.ToString() );
 
                     //Eccezioni per eventi che arrivano dal multi-event caster.
-                    switch ( foo.OnEvent )
+                    switch ( challengeEvent.OnEvent )
                     {
                         case ChallengeEventTypeEnum.ElementWrap:
-                            if ( ( foo.onParams.ContainsKey( "Tag" ) && data["Tag"].ToString() == foo.onParams["Tag"].ToString() )
-                                || ( foo.onParams.ContainsKey( "Name" ) && data["Name"].ToString() == foo.onParams["Name"].ToString() ) )
+                            if ( ( challengeEvent.onParams.ContainsKey( "Tag" ) && data["Tag"].ToString() == challengeEvent.onParams["Tag"].ToString() )
+                                || ( challengeEvent.onParams.ContainsKey( "Name" ) && data["Name"].ToString() == challengeEvent.onParams["Name"].ToString() ) )
                             {
-                                if ( ( int )data["Direction"] == ( int )foo.onParams["Direction"])
+                                if ( ( int )data["Direction"] == ( int )challengeEvent.onParams["Direction"])
                                 {
-                                    CallAction( eventType, foo.onParams, foo.doType, foo.doParams );
+                                    CallAction( eventType, challengeEvent.onParams, challengeEvent.doType, challengeEvent.doParams );
                                 }
                             }
                             break;
 
                         case ChallengeEventTypeEnum.TriggerEnter:
                         case ChallengeEventTypeEnum.CollisionEnter:
-                            if ( ( foo.onParams.ContainsKey( "OtherTag" ) && data["OtherTag"].ToString() == foo.onParams["OtherTag"].ToString() )
-                                || ( foo.onParams.ContainsKey( "OtherName" ) && data["OtherName"].ToString() == foo.onParams["OtherName"].ToString() )
-                                || ( foo.onParams.ContainsKey( "OtherID" ) && data["OtherID"].ToString() == foo.onParams["OtherID"].ToString() ) )
+                            if ( ( challengeEvent.onParams.ContainsKey( "OtherTag" ) && data["OtherTag"].ToString() == challengeEvent.onParams["OtherTag"].ToString() )
+                                || ( challengeEvent.onParams.ContainsKey( "OtherName" ) && data["OtherName"].ToString() == challengeEvent.onParams["OtherName"].ToString() )
+                                || ( challengeEvent.onParams.ContainsKey( "OtherID" ) && data["OtherID"].ToString() == challengeEvent.onParams["OtherID"].ToString() ) )
                             {
-                                if ( !foo.onParams.ContainsKey( "FromTag" )
-                                    || ( foo.onParams.ContainsKey( "FromTag" ) && data["FromTag"].ToString() == foo.onParams["FromTag"].ToString() ) )
+                                if ( !challengeEvent.onParams.ContainsKey( "FromTag" )
+                                    || ( challengeEvent.onParams.ContainsKey( "FromTag" ) && data["FromTag"].ToString() == challengeEvent.onParams["FromTag"].ToString() ) )
                                 {
-                                    CallAction( eventType, foo.onParams, foo.doType, foo.doParams );
+                                    CallAction( eventType, challengeEvent.onParams, challengeEvent.doType, challengeEvent.doParams );
                                 }
                             }
                             break;
 
                         default:
-                            CallAction( eventType, foo.onParams, foo.doType, foo.doParams );
+                            CallAction( eventType, challengeEvent.onParams, challengeEvent.doType, challengeEvent.doParams );
                             break;
 
                     }
                 }
-                else if ( !foo.onParams.ContainsKey( "ID" ) )
+                else if ( !challengeEvent.onParams.ContainsKey( "ID" ) )
                 {
                     Log( "\t\tCALL ID-LESS EVENT " + eventType.ToString() );
 
-                    switch ( foo.OnEvent )
+                    switch ( challengeEvent.OnEvent )
                     {
                         case ChallengeEventTypeEnum.CounterReach:
-                            if ( ( float )data["Value"] == ( float )foo.onParams["Value"] )
+                            if ( ( float )data["Value"] == ( float )challengeEvent.onParams["Value"] )
                             {
-                                CallAction( eventType, foo.onParams, foo.doType, foo.doParams );
+                                CallAction( eventType, challengeEvent.onParams, challengeEvent.doType, challengeEvent.doParams );
                             }
                             break;
 
                         case ChallengeEventTypeEnum.PlayerHit:
-                            if ( ( int )data["HitBy"] == ( int )foo.onParams["HitBy"] && ( bool )data["OnShield"] == ( bool )foo.onParams["OnShield"] )
+                            if ( ( int )data["HitBy"] == ( int )challengeEvent.onParams["HitBy"] && ( bool )data["OnShield"] == ( bool )challengeEvent.onParams["OnShield"] )
                             {
-                                CallAction( eventType, foo.onParams, foo.doType, foo.doParams );
+                                CallAction( eventType, challengeEvent.onParams, challengeEvent.doType, challengeEvent.doParams );
                             }
                             break;
 
                         case ChallengeEventTypeEnum.ElementWrap:
-                            if ( ( foo.onParams.ContainsKey( "Tag" ) && data["Tag"].ToString() == foo.onParams["Tag"].ToString() )
-                                || ( foo.onParams.ContainsKey( "Name" ) && data["Name"].ToString() == foo.onParams["Name"].ToString() ) )
+                            if ( ( challengeEvent.onParams.ContainsKey( "Tag" ) && data["Tag"].ToString() == challengeEvent.onParams["Tag"].ToString() )
+                                || ( challengeEvent.onParams.ContainsKey( "Name" ) && data["Name"].ToString() == challengeEvent.onParams["Name"].ToString() ) )
                             {
-                                if ( ( int )data["Direction"] == ( int )foo.onParams["Direction"] )
+                                if ( ( int )data["Direction"] == ( int )challengeEvent.onParams["Direction"] )
                                 {
-                                    CallAction( eventType, foo.onParams, foo.doType, foo.doParams );
+                                    CallAction( eventType, challengeEvent.onParams, challengeEvent.doType, challengeEvent.doParams );
                                 }
                             }
                             break;
 
                         default:
-                            CallAction( eventType, foo.onParams, foo.doType, foo.doParams );
+                            CallAction( eventType, challengeEvent.onParams, challengeEvent.doType, challengeEvent.doParams );
                             break;
 
                     }
@@ -231,20 +230,20 @@ public class ChallengeSetup : MonoBehaviour
         if ( eventData != null && eventData.Contains( "VarMatching" ) )
         {
             Log( "-Event contains " + ( ( List<VarMatching> )eventData["VarMatching"] ).Count + " Conditions" );
-            foreach ( VarMatching foo in ( List<VarMatching> )eventData["VarMatching"] )
+            foreach ( VarMatching matching in ( List<VarMatching> )eventData["VarMatching"] )
             {
-                switch ( foo.match )
+                switch ( matching.match )
                 {
                     case VarMatchEnum.Equal:
-                        if ( Registry.challengeRegistry[foo.name] != foo.value )
+                        if ( Registry.challengeRegistry[matching.name] != matching.value )
                             check = false;
                         break;
                     case VarMatchEnum.Greater:
-                        if ( Registry.challengeRegistry[foo.name] <= foo.value )
+                        if ( Registry.challengeRegistry[matching.name] <= matching.value )
                             check = false;
                         break;
                     case VarMatchEnum.Lesser:
-                        if ( Registry.challengeRegistry[foo.name] >= foo.value )
+                        if ( Registry.challengeRegistry[matching.name] >= matching.value )
                             check = false;
                         break;
                 }
@@ -262,18 +261,18 @@ public class ChallengeSetup : MonoBehaviour
             //Opera le variabili a catalogo (se previsto):
             if ( actionData.Contains( "VarActions" ) )
             {
-                foreach ( VarAction foo in ( List<VarAction> )actionData["VarActions"] )
+                foreach ( VarAction varAction in ( List<VarAction> )actionData["VarActions"] )
                 {
-                    switch ( foo.action )
+                    switch ( varAction.action )
                     {
                         case VarActionEnum.Set:
-                            Registry.challengeRegistry[foo.name] = foo.value;
+                            Registry.challengeRegistry[varAction.name] = varAction.value;
                             break;
                         case VarActionEnum.Add:
-                            Registry.challengeRegistry[foo.name] += foo.value;
+                            Registry.challengeRegistry[varAction.name] += varAction.value;
                             break;
                         case VarActionEnum.Sub:
-                            Registry.challengeRegistry[foo.name] -= foo.value;
+                            Registry.challengeRegistry[varAction.name] -= varAction.value;
                             break;
                     }
                 }
@@ -448,8 +447,8 @@ public class ChallengeSetup : MonoBehaviour
     {
         Hashtable data = ( ( NotificationCenter.Notification )param ).data;
         Log( "Show Dialog [ " + data["ID"] + " ]" );
-        ChallengeDialog foo = dialogs.Find( ( ChallengeDialog ele ) => { return ele.ID == data["ID"].ToString(); } );
-        comWin.ShowDialog( foo );
+        ChallengeDialog dialog = dialogs.Find( ( ChallengeDialog ele ) => { return ele.ID == data["ID"].ToString(); } );
+        comWin.ShowDialog( dialog );
     }
 
     /// <summary>
@@ -504,15 +503,15 @@ public class ChallengeSetup : MonoBehaviour
         caster.ID = data["ID"].ToString();
         caster.Init();
 
-        Rigidbody2D tmpRigid = element.GetComponent<Rigidbody2D>();
-        if ( tmpRigid != null && data.Contains( "IsKinematic" ) )
+        Rigidbody2D elementRigidbody = element.GetComponent<Rigidbody2D>();
+        if ( elementRigidbody != null && data.Contains( "IsKinematic" ) )
         {
-            tmpRigid.isKinematic = ( bool )data["IsKinematic"];
+            elementRigidbody.isKinematic = ( bool )data["IsKinematic"];
         }
 
-        foreach ( CustomPropertyDetail foo in ( List<CustomPropertyDetail> )data["customProperties"] )
+        foreach ( CustomPropertyDetail property in ( List<CustomPropertyDetail> )data["customProperties"] )
         {
-            GameUtils.SetFieldValue( element.GetComponentInChildren( Assembly.GetExecutingAssembly().GetType( foo.className ) ), foo.valueName, foo.value, foo.valueType );
+            GameUtils.SetFieldValue( element.GetComponentInChildren( Assembly.GetExecutingAssembly().GetType( property.className ) ), property.valueName, property.value, property.valueType );
         }
 
         NotificationCenter.DefaultCenter.PostNotification( this, ChallengeEventTypeEnum.ElementPlaced.ToString(), data );
@@ -523,22 +522,22 @@ public class ChallengeSetup : MonoBehaviour
         Hashtable data = ( ( NotificationCenter.Notification )param ).data;
 
         //Aggiorno l'elemento corrispondente :
-        string fooID = data["ID"].ToString();
+        string elementID = data["ID"].ToString();
         bool kinematic = data.Contains( "IsKinematic" ) ? ( bool )data["IsKinematic"] : false;
         float rotation = data.Contains( "rotation" ) ? ( float )data["rotation"] : float.Epsilon;
         List<CustomPropertyDetail> customProperties = ( List<CustomPropertyDetail> )data["customProperties"];
 
-        ChallengeEventCaster[] fooElts = UnityEngine.Object.FindObjectsOfType<ChallengeEventCaster>();
-        foreach ( ChallengeEventCaster element in fooElts )
+        ChallengeEventCaster[] casters = UnityEngine.Object.FindObjectsOfType<ChallengeEventCaster>();
+        foreach ( ChallengeEventCaster element in casters )
         {
-            if ( element.ID == fooID )
+            if ( element.ID == elementID )
             {
-                Rigidbody2D tmpRigid = element.gameObject.GetComponent<Rigidbody2D>();
-                if ( tmpRigid != null )
+                Rigidbody2D elementRigidbody = element.gameObject.GetComponent<Rigidbody2D>();
+                if ( elementRigidbody != null )
                 {
                     if ( data.Contains( "IsKinematic" ) )
                     {
-                        tmpRigid.isKinematic = kinematic;
+                        elementRigidbody.isKinematic = kinematic;
                     }
                 }
 
@@ -548,15 +547,15 @@ public class ChallengeSetup : MonoBehaviour
                     element.gameObject.transform.rotation = Quaternion.Euler( Vector3.forward * rotation );
                 }
 
-                foreach ( CustomPropertyDetail foo in customProperties )
+                foreach ( CustomPropertyDetail property in customProperties )
                 {
                     GameUtils.SetFieldValue(
-                            element.gameObject.GetComponentInChildren( Assembly.GetExecutingAssembly().GetType( foo.className ) ),
-                            foo.valueName,
-                            foo.value,
-                            foo.valueType
+                            element.gameObject.GetComponentInChildren( Assembly.GetExecutingAssembly().GetType( property.className ) ),
+                            property.valueName,
+                            property.value,
+                            property.valueType
                         );
-                    element.gameObject.GetComponentInChildren( Assembly.GetExecutingAssembly().GetType( foo.className ) ).SendMessage( "UpdateData", SendMessageOptions.DontRequireReceiver );
+                    element.gameObject.GetComponentInChildren( Assembly.GetExecutingAssembly().GetType( property.className ) ).SendMessage( "UpdateData", SendMessageOptions.DontRequireReceiver );
                 }
             }
         }
@@ -618,13 +617,13 @@ public class ChallengeSetup : MonoBehaviour
         Hashtable data = ( ( NotificationCenter.Notification )param ).data;
         string eltID = data["ID"].ToString();
 
-        object[] fooElts =  FindObjectsOfType( typeof( GameObject ) );
-        foreach ( GameObject fooGO in fooElts )
+        object[] allObjects =  FindObjectsOfType( typeof( GameObject ) );
+        foreach ( GameObject elementGO in allObjects )
         {
-            if ( fooGO.GetComponent<ChallengeEventCaster>() != null && fooGO.GetComponent<ChallengeEventCaster>().ID == eltID )
+            if ( elementGO.GetComponent<ChallengeEventCaster>() != null && elementGO.GetComponent<ChallengeEventCaster>().ID == eltID )
             {
-                fooGO.GetComponent<ChallengeEventCaster>().enabled = false;
-                Destroy( fooGO );
+                elementGO.GetComponent<ChallengeEventCaster>().enabled = false;
+                Destroy( elementGO );
             }
         }
     }
@@ -737,27 +736,27 @@ public class ChallengeSetup : MonoBehaviour
 		Registry.lastChallengeResult.time = missionTime;
 
         //-- Calcola rank --
-        float fooTime = Registry.tournament.challenge.bestTime;
+        float bestTime = Registry.tournament.challenge.bestTime;
 
 		if( isCompleted )
 		{
-			if( missionTime <= fooTime * 1 )
+			if( missionTime <= bestTime * 1 )
 			{
 				Registry.lastChallengeResult.rank = RankEnum.S;
 			}
-            else if ( missionTime <= fooTime * 1.5f )
+            else if ( missionTime <= bestTime * 1.5f )
             {
                 Registry.lastChallengeResult.rank = RankEnum.A;
             }
-			else if( missionTime <= fooTime * 1.75f )
+			else if( missionTime <= bestTime * 1.75f )
 			{
 				Registry.lastChallengeResult.rank = RankEnum.B;
 			}
-            else if ( missionTime <= fooTime * 2 )
+            else if ( missionTime <= bestTime * 2 )
             {
                 Registry.lastChallengeResult.rank = RankEnum.C;
             }
-            else if ( missionTime <= fooTime * 2.5f )
+            else if ( missionTime <= bestTime * 2.5f )
             {
                 Registry.lastChallengeResult.rank = RankEnum.D;
             }
@@ -802,16 +801,16 @@ public class ChallengeSetup : MonoBehaviour
     IEnumerator OnWaitFinish ( object param )
     {
         Hashtable data = ( ( NotificationCenter.Notification )param ).data;
-        float fooWaitSec = ( float )data["Time"];
-        bool fooBlockTime = ( bool )data["Freeze"];
+        float waitSeconds = ( float )data["Time"];
+        bool freezeTime = ( bool )data["Freeze"];
 
-        if ( fooBlockTime )
+        if ( freezeTime )
         {
             Time.timeScale = 0;
         }
-        yield return TimeManager.WaitForRealTimeSeconds( this, fooWaitSec, null, true );
+        yield return TimeManager.WaitForRealTimeSeconds( this, waitSeconds, null, true );
 
-        if ( fooBlockTime )
+        if ( freezeTime )
         {
             Time.timeScale = 1;
         }
@@ -830,17 +829,17 @@ public class ChallengeSetup : MonoBehaviour
 
    void PlaceShips()
 	{
-        GameObject oof = Instantiate( ( GameObject )Resources.Load( "ShipHull/" + Registry.tournament.challenge.hullType.ToString() , typeof( GameObject ) ) );
-        oof.name = "PlayerShip0" + ( playerIndex + 1 );
-        oof.transform.position = GameObject.Find( "SpawnPoint_Player" + ( playerIndex + 1 ) ).transform.position;
-        oof.layer = LayerMask.NameToLayer( "P0" + ( playerIndex + 1 ) );
-        playerInputCtrl = oof.GetComponent<PlayerInputCtrl>();
+        GameObject ship = Instantiate( ( GameObject )Resources.Load( "ShipHull/" + Registry.tournament.challenge.hullType.ToString() , typeof( GameObject ) ) );
+        ship.name = "PlayerShip0" + ( playerIndex + 1 );
+        ship.transform.position = GameObject.Find( "SpawnPoint_Player" + ( playerIndex + 1 ) ).transform.position;
+        ship.layer = LayerMask.NameToLayer( "P0" + ( playerIndex + 1 ) );
+        playerInputCtrl = ship.GetComponent<PlayerInputCtrl>();
 
-        oof.GetComponent<PlayerInputCtrl>().shieldAvailable = Registry.tournament.challenge.shieldAvailable;
-        oof.GetComponent<PlayerInputCtrl>().turboAvailable = Registry.tournament.challenge.turboAvailable;
-        oof.GetComponent<PlayerInputCtrl>().basicShotAvailable = Registry.tournament.challenge.basicShotAvailable;
-        oof.GetComponent<PlayerInputCtrl>().specialShotAvailable = Registry.tournament.challenge.specialShotAvailable;
-        oof.GetComponent<PlayerInputCtrl>().thrustAvailable = Registry.tournament.challenge.thrustAvailable;
+        ship.GetComponent<PlayerInputCtrl>().shieldAvailable = Registry.tournament.challenge.shieldAvailable;
+        ship.GetComponent<PlayerInputCtrl>().turboAvailable = Registry.tournament.challenge.turboAvailable;
+        ship.GetComponent<PlayerInputCtrl>().basicShotAvailable = Registry.tournament.challenge.basicShotAvailable;
+        ship.GetComponent<PlayerInputCtrl>().specialShotAvailable = Registry.tournament.challenge.specialShotAvailable;
+        ship.GetComponent<PlayerInputCtrl>().thrustAvailable = Registry.tournament.challenge.thrustAvailable;
 
         //---------------------------
         // :::COLORE PLAYER :::
@@ -857,28 +856,28 @@ public class ChallengeSetup : MonoBehaviour
         //----------------------
         if ( Registry.tournament.challenge.cannonType != Structures.ShipCannons.None )
         {
-            GameObject oofCannon = Instantiate( ( GameObject )Resources.Load( "Cannon/" + Registry.tournament.challenge.cannonType.ToString(), typeof( GameObject ) ) );
-            oofCannon.transform.position = oof.FindTaggedChild( "CannonPlace").transform.position;
-            oofCannon.transform.parent = oof.transform;
-            oofCannon.layer = oof.layer;
-            oofCannon.GetComponent<CannonCtrl>().playerInputCtrl = oof.GetComponent<PlayerInputCtrl>();
-            if( oofCannon.GetComponent<SpecialBase>() != null ) oofCannon.GetComponent<SpecialBase>().playerInputCtrl = oof.GetComponent<PlayerInputCtrl>();
+            GameObject cannon = Instantiate( ( GameObject )Resources.Load( "Cannon/" + Registry.tournament.challenge.cannonType.ToString(), typeof( GameObject ) ) );
+            cannon.transform.position = ship.FindTaggedChild( "CannonPlace").transform.position;
+            cannon.transform.parent = ship.transform;
+            cannon.layer = ship.layer;
+            cannon.GetComponent<CannonCtrl>().playerInputCtrl = ship.GetComponent<PlayerInputCtrl>();
+            if( cannon.GetComponent<SpecialBase>() != null ) cannon.GetComponent<SpecialBase>().playerInputCtrl = ship.GetComponent<PlayerInputCtrl>();
         }
 
         //-------------------------
         // :::: ADD SHIELD  ::::
         //-------------------------
-        GameObject oofShield = Instantiate( ( GameObject )Resources.Load( "Shields/ShieldFX", typeof( GameObject ) ) );
-        oofShield.transform.position = oof.FindTaggedChild( "Shield" ).transform.position;
-        oofShield.transform.parent = oof.FindTaggedChild( "Shield" ).transform;
-        oofShield.layer = oof.layer;
-        oof.GetComponent<PlayerInputCtrl>().shieldFX = oofShield;
+        GameObject shield = Instantiate( ( GameObject )Resources.Load( "Shields/ShieldFX", typeof( GameObject ) ) );
+        shield.transform.position = ship.FindTaggedChild( "Shield" ).transform.position;
+        shield.transform.parent = ship.FindTaggedChild( "Shield" ).transform;
+        shield.layer = ship.layer;
+        ship.GetComponent<PlayerInputCtrl>().shieldFX = shield;
 
         //--------------------------------
         // :::: ADD MOTORI + TURBO  ::::
         //--------------------------------
-        GameObject[] foo = oof.FindTaggedChilds( "Thrust" );
-        foreach ( GameObject bar in foo )
+        GameObject[] thrusts = ship.FindTaggedChilds( "Thrust" );
+        foreach ( GameObject thrust in thrusts )
         {
             string engineFX;
             string turboFX;
@@ -901,33 +900,33 @@ public class ChallengeSetup : MonoBehaviour
                     break;
             }
 
-            GameObject oofTurbine = Instantiate( ( GameObject )Resources.Load( "FX/" + engineFX, typeof( GameObject ) ) );
-            oofTurbine.transform.position = bar.transform.position;
-            oofTurbine.transform.parent = bar.transform;
-            oofTurbine.layer = oof.layer;
+            GameObject engine = Instantiate( ( GameObject )Resources.Load( "FX/" + engineFX, typeof( GameObject ) ) );
+            engine.transform.position = thrust.transform.position;
+            engine.transform.parent = thrust.transform;
+            engine.layer = ship.layer;
 
-            GameObject oofTurbo = Instantiate( ( GameObject )Resources.Load( "FX/" + turboFX, typeof( GameObject ) ) );
-            oofTurbo.transform.position = bar.transform.position;
-            oofTurbo.transform.parent = bar.transform;
-            oofTurbo.layer = oof.layer;
+            GameObject turbo = Instantiate( ( GameObject )Resources.Load( "FX/" + turboFX, typeof( GameObject ) ) );
+            turbo.transform.position = thrust.transform.position;
+            turbo.transform.parent = thrust.transform;
+            turbo.layer = ship.layer;
          }
 
         //Eseguo l'init del player
-        Registry.gameSetup.inGamePlayers.Add( oof.GetComponent<PlayerInputCtrl>() );
-        oof.GetComponent<PlayerInputCtrl>().Init();
+        Registry.gameSetup.inGamePlayers.Add( ship.GetComponent<PlayerInputCtrl>() );
+        ship.GetComponent<PlayerInputCtrl>().Init();
     }
 
     void ShipLeaveFX()
     {
-        GameObject fooShipGO = GameObject.Find( "PlayerShip0" + ( playerIndex + 1 ) );
-        Destroy( fooShipGO.GetComponent<PlayerInputCtrl>().playerStat.gameObject );
-        GameObject fooSpawnPoint = GameObject.Find("SpawnPoint_Player" + ( playerIndex + 1 ) );
-        fooSpawnPoint.SetActive( false );
-        fooSpawnPoint.transform.position = fooShipGO.transform.position;
+        GameObject shipGO = GameObject.Find( "PlayerShip0" + ( playerIndex + 1 ) );
+        Destroy( shipGO.GetComponent<PlayerInputCtrl>().playerStat.gameObject );
+        GameObject spawnPoint = GameObject.Find("SpawnPoint_Player" + ( playerIndex + 1 ) );
+        spawnPoint.SetActive( false );
+        spawnPoint.transform.position = shipGO.transform.position;
 
-        fooShipGO.SetActive( false );
-        fooSpawnPoint.SetActive( true );
-        iTween.MoveTo( fooSpawnPoint, iTween.Hash( "time", 0.3f, "y", fooSpawnPoint.transform.position.y + 15f, "EaseType", iTween.EaseType.easeInExpo ) );
+        shipGO.SetActive( false );
+        spawnPoint.SetActive( true );
+        iTween.MoveTo( spawnPoint, iTween.Hash( "time", 0.3f, "y", spawnPoint.transform.position.y + 15f, "EaseType", iTween.EaseType.easeInExpo ) );
 
         SoundUtils.PlaySound("motori/takeoffReverse2", true );
         Invoke( "ShipLeaveFXFinish", 2 );
@@ -940,12 +939,12 @@ public class ChallengeSetup : MonoBehaviour
 
     void ShipsArrivalFX()
     {
-        GameObject fooShipGO = GameObject.Find( "PlayerShip0" + ( playerIndex + 1 ) );
-        GameObject fooSpawnPoint = GameObject.Find( "SpawnPoint_Player" + ( playerIndex + 1 ) );
+        GameObject shipGO = GameObject.Find( "PlayerShip0" + ( playerIndex + 1 ) );
+        GameObject spawnPoint = GameObject.Find( "SpawnPoint_Player" + ( playerIndex + 1 ) );
 
-        fooShipGO.SetActive( false );
+        shipGO.SetActive( false );
 
-        iTween.MoveFrom( fooSpawnPoint, iTween.Hash( "time", 0.3f, "y", fooSpawnPoint.transform.position.y - 15f, "EaseType", iTween.EaseType.easeInExpo, "onstarttarget", gameObject, "onstart", "PlayerShipArrivedChallenge", "oncompletetarget", gameObject, "oncomplete", "ActivatePlayerShipChallenge", "oncompleteparams", fooShipGO ) );
+        iTween.MoveFrom( spawnPoint, iTween.Hash( "time", 0.3f, "y", spawnPoint.transform.position.y - 15f, "EaseType", iTween.EaseType.easeInExpo, "onstarttarget", gameObject, "onstart", "PlayerShipArrivedChallenge", "oncompletetarget", gameObject, "oncomplete", "ActivatePlayerShipChallenge", "oncompleteparams", shipGO ) );
     }
 
     void PlayerShipArrivedChallenge()

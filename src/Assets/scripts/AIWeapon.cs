@@ -392,27 +392,27 @@ public class AIWeapon : MonoBehaviour {
 							&& cannonCtrl.specialEnergyCost * 2 < playerCtrl.energy) 
 							&& playerCtrl.energy >= cannonCtrl.specialEnergyCost 
 							&& specialCurrentCoolDown <= 0;
-		float botNobility = 0;
+		float botLethargy = 0;
 		//Bot Lethargy!
 		if(isBotControlled) {
 			switch(Registry.botSkill) {
 			case BotsSkill.Easy:
-				botNobility = 60;
+				botLethargy = 60;
         break;
 			case BotsSkill.Medium:
-				botNobility = 40;
+				botLethargy = 40;
         break;
 			case BotsSkill.Hard:
-				botNobility = 20;
+				botLethargy = 20;
         break;
 			case BotsSkill.Madness:
-				botNobility = 0;
+				botLethargy = 0;
         break;
 			}
 		}
 
 		if(fireSpecial || currentCoolDown <= 0) {
-        if(botNobility > 0 && UnityEngine.Random.Range(0, 100) < botNobility) {
+        if(botLethargy > 0 && UnityEngine.Random.Range(0, 100) < botLethargy) {
 				if(fireSpecial) {
 					specialCurrentCoolDown = specialCoolDown;
 				} else {
@@ -458,8 +458,8 @@ public class AIWeapon : MonoBehaviour {
 					//We also instantly break the prediction if there's something between our position and target future position
 					//Raycasting is prohibited here, because raycast has no radius from predicted point to predicted point,
 					//Bullet has, and so they may miss each other
-					Collider2D freeze = Physics2D.OverlapPoint(GameUtils.PredictPosition((Vector2) transform.position, fireVector, t), gameObject.layer);
-					if(freeze != null && freeze.gameObject != target) {
+					Collider2D obstacle = Physics2D.OverlapPoint(GameUtils.PredictPosition((Vector2) transform.position, fireVector, t), gameObject.layer);
+					if(obstacle != null && obstacle.gameObject != target) {
 						break;
 					}
 					t += predictStepTime;

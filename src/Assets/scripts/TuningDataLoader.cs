@@ -6,10 +6,10 @@ public static class TuningDataLoader
 	// loads Tuning/TuningDB.xml: a Section per prefab or rule set, a Value per tuning key
 	public static void LoadTuningData()
 	{
-		string text = "Tuning/TuningDB.xml";
+		string path = "Tuning/TuningDB.xml";
 
 		XMLParser parser = new XMLParser();
-		XMLNode data = parser.Parse(DownloadedData.Instance.GetFile(text).ReadToEnd());
+		XMLNode data = parser.Parse(DownloadedData.Instance.GetFile(path).ReadToEnd());
 
 		Registry.tuningDB = new Dictionary<string, Dictionary<string, float>>();
 		if (data.GetNodeList("Tuning>0>Section") != null)
@@ -19,9 +19,9 @@ public static class TuningDataLoader
 				Dictionary<string, float> section = new Dictionary<string, float>();
 				if (node.GetNodeList("Value") != null)
 				{
-					foreach (XMLNode node2 in node.GetNodeList("Value"))
+					foreach (XMLNode valueNode in node.GetNodeList("Value"))
 					{
-						section.Add(node2.GetValue("@name"), float.Parse(node2.GetValue("_text"), CultureInfo.InvariantCulture));
+						section.Add(valueNode.GetValue("@name"), float.Parse(valueNode.GetValue("_text"), CultureInfo.InvariantCulture));
 					}
 				}
 				Registry.tuningDB.Add(node.GetValue("@name"), section);

@@ -29,14 +29,14 @@ public class AlphaGaiserCtrl : SpecialBase {
 		Registry.lastMatchPlayersStats [playerInputCtrl.playerIntNum].energyUsedForSpecial += cannonCtrl.specialEnergyCost;
 		playerInputCtrl.energy -= cannonCtrl.specialEnergyCost;
 		
-		GameObject metricLight = PoolManager.Pools [bulletGO.name].Spawn (bulletGO.name, cannonCtrl.transform.position, cannonCtrl.playerInputCtrl.transform.rotation).gameObject;
-		metricLight.layer = LayerMask.NameToLayer (playerInputCtrl.playerNumber.ToString ());
-		AsteroidCtrl mine = metricLight.GetComponent<AsteroidCtrl> ();
+		GameObject turret = PoolManager.Pools [bulletGO.name].Spawn (bulletGO.name, cannonCtrl.transform.position, cannonCtrl.playerInputCtrl.transform.rotation).gameObject;
+		turret.layer = LayerMask.NameToLayer (playerInputCtrl.playerNumber.ToString ());
+		AsteroidCtrl mine = turret.GetComponent<AsteroidCtrl> ();
 		mine.owner = playerInputCtrl;
 		mine.life = Registry.tuningDB ["AlphaGaiser"] ["mineLife"];
 		mine.movementForce = Vector2.zero;
 		mine.startMaxSpeed = 0;
-		metricLight.GetComponent<GaiserTurretCtrl>().Init();
+		turret.GetComponent<GaiserTurretCtrl>().Init();
 		
 		cannonCtrl.barrelGO.PlaySound ("deployer/launch", true, 0.3f, false, true);
 

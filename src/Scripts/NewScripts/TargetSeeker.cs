@@ -83,9 +83,9 @@ public class TargetSeeker : MonoBehaviour {
 
 			Vector2 sp = rigidbody2D.velocity;
 			if (sp.magnitude > maxSpeed){
-				Vector2 forceToAdd = rigidbody2D.velocity;
-				forceToAdd *= maxSpeed/forceToAdd.magnitude;
-				rigidbody2D.velocity = forceToAdd;
+				Vector2 clampedVelocity = rigidbody2D.velocity;
+				clampedVelocity *= maxSpeed/clampedVelocity.magnitude;
+				rigidbody2D.velocity = clampedVelocity;
 			}
 
 			if (lockMarker != null && useMarker){

@@ -290,9 +290,9 @@ public class AIMovement : MonoBehaviour
                                 {
                                     evadeAngle = MathUtils.GetAngleRad(GetComponent<Rigidbody2D>().velocity, potentialCollider.GetComponent<Rigidbody2D>().velocity)
                                         + ((Mathf.PI / 2) * (Vector3.Cross(GetComponent<Rigidbody2D>().velocity, potentialCollider.GetComponent<Rigidbody2D>().velocity).z > 0 ? 1 : -1));
-                                    float _angle = MathUtils.GetAngleRad(transform.position, potentialCollider.transform.position);
-                                    float c = MathUtils.NormalizeAngle(MathUtils.NormalizeAngle(evadeAngle * Mathf.Rad2Deg) - MathUtils.NormalizeAngle(_angle * Mathf.Rad2Deg));
-                                    if (c < 90 || c > 270)
+                                    float angleToCollider = MathUtils.GetAngleRad(transform.position, potentialCollider.transform.position);
+                                    float angleDiff = MathUtils.NormalizeAngle(MathUtils.NormalizeAngle(evadeAngle * Mathf.Rad2Deg) - MathUtils.NormalizeAngle(angleToCollider * Mathf.Rad2Deg));
+                                    if (angleDiff < 90 || angleDiff > 270)
                                     {
                                         evadeAngle = evadeAngle + Mathf.PI;
                                     }

@@ -144,13 +144,13 @@ public class AIBehaviour : MonoBehaviour {
     }
 
     GameObject GetFarthestAsteroid() {
-        float minDistance = 0;
+        float maxDistance = 0;
         GameObject asteroid = null;
         var bckg = LayerMask.NameToLayer("Background");
         foreach (var a in GameObject.FindGameObjectsWithTag("Asteroid")) {
             if (a.GetComponent<AsteroidCtrl>() == null) continue;
-            if (a.layer != bckg && a.GetComponent<AsteroidCtrl>().sizeClass == AsteroidCtrl.SizeClass.BIG && minDistance < Vector2.Distance(transform.position, a.transform.position)) {
-                minDistance = Vector2.Distance(transform.position, a.transform.position);
+            if (a.layer != bckg && a.GetComponent<AsteroidCtrl>().sizeClass == AsteroidCtrl.SizeClass.BIG && maxDistance < Vector2.Distance(transform.position, a.transform.position)) {
+                maxDistance = Vector2.Distance(transform.position, a.transform.position);
                 asteroid = a.gameObject;
             }
         }

@@ -119,10 +119,10 @@ public class Trophies : MonoBehaviour {
 	/// <returns>True if the trophy was awarded</returns>
 	public bool SetTrophyProgression(Trophy trophy, int level)
 	{
-		int awardIndex = trophyData.awardLevel[(int)trophy];
+		int awardLevel = trophyData.awardLevel[(int)trophy];
 		int previousLevel = GetTrophyProgression (trophy);
 
-		if (awardIndex == 0)
+		if (awardLevel == 0)
 		{
 			Debug.LogError (string.Format("SetTrophyProgression: called for a progressive trophy {0}", trophy));
 		}
@@ -133,9 +133,9 @@ public class Trophies : MonoBehaviour {
 			level = previousLevel;
 		}
 
-		if (level > awardIndex)
+		if (level > awardLevel)
 		{
-			level = awardIndex;
+			level = awardLevel;
 		}
 
 		if (level != previousLevel)
@@ -143,7 +143,7 @@ public class Trophies : MonoBehaviour {
 			SaveDataManager.Instance.CurrentSave.SetInt(TrophyProgressionKey(trophy), level);
 		}
 
-		if (level == awardIndex)
+		if (level == awardLevel)
 		{
             if (deferredTrophies != null)
             {

@@ -38,7 +38,7 @@ public class TeamScoreSceneCtrl : MonoBehaviour {
 
 
         if (Registry.tournament.winType == Structures.WinType.Gladiator) { //if winType is Gladiator, we need to modify some data
-            int higherLift = 0;
+            int highestLifeLost = 0;
 
             if (Registry.tournament.matchs == 0)
             {
@@ -46,7 +46,7 @@ public class TeamScoreSceneCtrl : MonoBehaviour {
                 {
                     if (Registry.playerShips[i] != null)
                     {
-                        higherLift = Mathf.Max(higherLift, Registry.tournament.playerMatchStats[i].lifeLost);
+                        highestLifeLost = Mathf.Max(highestLifeLost, Registry.tournament.playerMatchStats[i].lifeLost);
                     }
                 }
             }
@@ -57,7 +57,7 @@ public class TeamScoreSceneCtrl : MonoBehaviour {
                 {
                     if (Registry.tournament.matchs == 0) {
                         Registry.tournament.playerMatchStats[i].lifeLeft = 0;
-                        Registry.tournament.playerMatchStats[i].wins = (higherLift - Registry.tournament.playerMatchStats[i].lifeLost);
+                        Registry.tournament.playerMatchStats[i].wins = (highestLifeLost - Registry.tournament.playerMatchStats[i].lifeLost);
                     }
                     //in gladiator mode we clean achievements and rewards
                     Registry.tournament.playerMatchStats[i].achievements = new List<AchivementPopupCtrl.achivementType>();

@@ -173,11 +173,11 @@ public class EndGameStatsSceneCtrl : MonoBehaviour
 	void Update () {
 		if (!Registry.isPause) {
 			for (int i = 0; i < 4; i++) {
-				var p0 = ReInput.players.GetPlayer (i);
-				if (!panels [i].isBot && p0.GetButtonUp (GamePadAction.Menu.Button.Confirm) && panels [i].state == EndGameStatPanelCtrl.endGamePanelStates.Open) {
+				var player = ReInput.players.GetPlayer (i);
+				if (!panels [i].isBot && player.GetButtonUp (GamePadAction.Menu.Button.Confirm) && panels [i].state == EndGameStatPanelCtrl.endGamePanelStates.Open) {
 					panels [i].Close ();
 				}
-				if (!panels [i].isBot && p0.GetButtonUp (GamePadAction.Menu.Button.Back) && panels [i].state == EndGameStatPanelCtrl.endGamePanelStates.Ready) {
+				if (!panels [i].isBot && player.GetButtonUp (GamePadAction.Menu.Button.Back) && panels [i].state == EndGameStatPanelCtrl.endGamePanelStates.Ready) {
 					panels [i].ReadyToOpen ();
 				}
 			}

@@ -51,32 +51,32 @@ public class MenuInput : MonoBehaviour {
 		for(int i=0; i<4; i++) {
 			var player = ReInput.players.GetPlayer(i);
 			var p = (ISWBPlayer)(i + 1);
-			var left   = player.GetAxis(GamePadAction.Menu.Axis.MoveHorizontal);
-			var up     = player.GetAxis(GamePadAction.Menu.Axis.MoveVertical);
+			var moveX  = player.GetAxis(GamePadAction.Menu.Axis.MoveHorizontal);
+			var moveY  = player.GetAxis(GamePadAction.Menu.Axis.MoveVertical);
 
 			// axis
 			if(playerLastInput[i] + autoRepeatDelay < Time.time) {
-				if(OnInputLeft != null && left < -deadZone) {
+				if(OnInputLeft != null && moveX < -deadZone) {
 					Registry.lastInputPlayer = player;
 					PlaySound(OnInputLeft(p) , p);
 					playerLastInput[i] = Time.time;
 				}
-				if(OnInputRight != null && left > deadZone) {
+				if(OnInputRight != null && moveX > deadZone) {
 					Registry.lastInputPlayer = player;
 					PlaySound(OnInputRight(p) , p);
 					playerLastInput[i] = Time.time;
 				}
-				if(OnInputUp != null && up > deadZone) {
+				if(OnInputUp != null && moveY > deadZone) {
 					Registry.lastInputPlayer = player;
 					PlaySound(OnInputUp(p) , p);
 					playerLastInput[i] = Time.time;
 				}
-				if(OnInputDown != null && up < -deadZone) {
+				if(OnInputDown != null && moveY < -deadZone) {
 					Registry.lastInputPlayer = player;
 					PlaySound(OnInputDown(p) , p);
 					playerLastInput[i] = Time.time;
 				}
-			} else if(Mathf.Abs(left) < deadZone && Mathf.Abs(up) < deadZone) {
+			} else if(Mathf.Abs(moveX) < deadZone && Mathf.Abs(moveY) < deadZone) {
 				playerLastInput[i] = 0;
 			}
 

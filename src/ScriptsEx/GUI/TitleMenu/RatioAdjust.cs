@@ -13,8 +13,8 @@ public class RatioAdjust : MonoBehaviour
     void FixAspectRatio(Camera camera)
     {
         const float ASPECT = 16.0f / 9.0f;
-        float w = (float)Screen.width / (float)Screen.height;
-        float aspectScale = w / ASPECT;
+        float screenAspect = (float)Screen.width / (float)Screen.height;
+        float aspectScale = screenAspect / ASPECT;
         if (aspectScale < 1)
         {
             var rect = camera.rect;

@@ -24,15 +24,15 @@ public class GameSetup : MonoBehaviour
     {
         get
         {
-            int num = 0;
+            int count = 0;
             for (int i = 0; i < 4; i++)
             {
                 if (Registry.playerShips[i] != null)
                 {
-                    num++;
+                    count++;
                 }
             }
-            return num;
+            return count;
         }
     }
     SpawnCtrl spawnCtrl;
@@ -437,44 +437,44 @@ public class GameSetup : MonoBehaviour
             newShip.layer = LayerMask.NameToLayer("P0" + (playerIndex + 1));
             if (Registry.playerShips[playerIndex].isBot)
             {        
-                AIMovement intelligence = newShip.AddComponent<AIMovement>();
-                AIBehaviour intelligence2 = newShip.AddComponent<AIBehaviour>();        
+                AIMovement aiMovement = newShip.AddComponent<AIMovement>();
+                AIBehaviour aiBehaviour = newShip.AddComponent<AIBehaviour>();        
                 switch (Registry.botSkill)
                 {
                     case BotsSkill.Easy:
-                        intelligence2.behaviourType = AIBehaviour.BehaviourType.SightAggressive;
-                        intelligence2.preserveTreshold = .9f;
+                        aiBehaviour.behaviourType = AIBehaviour.BehaviourType.SightAggressive;
+                        aiBehaviour.preserveTreshold = .9f;
                         break;
                     case BotsSkill.Medium:
-                        intelligence2.behaviourType = AIBehaviour.BehaviourType.GlobalAggressive;
-                        intelligence2.preserveTreshold = .8f;
+                        aiBehaviour.behaviourType = AIBehaviour.BehaviourType.GlobalAggressive;
+                        aiBehaviour.preserveTreshold = .8f;
                         break;
                     case BotsSkill.Hard:
-                        intelligence2.behaviourType = AIBehaviour.BehaviourType.GlobalAggressive;
-                        intelligence2.preserveTreshold = .7f;
+                        aiBehaviour.behaviourType = AIBehaviour.BehaviourType.GlobalAggressive;
+                        aiBehaviour.preserveTreshold = .7f;
                         break;
                     case BotsSkill.Madness:
-                        intelligence2.behaviourType = AIBehaviour.BehaviourType.GlobalAggressive;
-                        intelligence2.preserveTreshold = .3f;
+                        aiBehaviour.behaviourType = AIBehaviour.BehaviourType.GlobalAggressive;
+                        aiBehaviour.preserveTreshold = .3f;
                         break;
                 }
                 
                 if (Registry.playerShips[playerIndex].hullType == Structures.ShipHulls.Grinder || Registry.playerShips[playerIndex].hullType == Structures.ShipHulls.Lancer)
                 {
-                    intelligence.targetReachBehaviour = AIMovement.TargetReachBehaviour.RunOver;
+                    aiMovement.targetReachBehaviour = AIMovement.TargetReachBehaviour.RunOver;
                 }
                 else
                 {
-                    intelligence.targetReachBehaviour = AIMovement.TargetReachBehaviour.TakeDistance;
-                    intelligence.minTargetDistance = 3f;
+                    aiMovement.targetReachBehaviour = AIMovement.TargetReachBehaviour.TakeDistance;
+                    aiMovement.minTargetDistance = 3f;
                 }
                 if (Registry.playerShips[playerIndex].cannonType == Structures.ShipCannons.Flamer || Registry.playerShips[playerIndex].cannonType == Structures.ShipCannons.Shotgun)
                 {
-                    intelligence.sightRange = 15;
+                    aiMovement.sightRange = 15;
                 }
                 else
                 {
-                    intelligence.sightRange = 25;
+                    aiMovement.sightRange = 25;
                 }
 
                 newShip.GetComponent<PlayerInputCtrl>().isBot = true;
@@ -516,13 +516,13 @@ public class GameSetup : MonoBehaviour
                 }
                 if (Registry.playerShips[playerIndex].isBot)
                 {
-                    AIWeapon intelligence = newCannon.AddComponent<AIWeapon>();
+                    AIWeapon aiWeapon = newCannon.AddComponent<AIWeapon>();
                     CannonCtrl cannonCtrl = newCannon.GetComponent<CannonCtrl>();
-                    intelligence.normalizedCoolDown = cannonCtrl.normalizedCoolDown;
-                    intelligence.normalizedDamage = cannonCtrl.normalizedDamage;
-                    intelligence.normalizedLife = cannonCtrl.normalizedLife;
-                    intelligence.state = AIWeapon.WeaponStates.FireFirstToShips;
-                    intelligence.shotGO = cannonCtrl.shotGO;
+                    aiWeapon.normalizedCoolDown = cannonCtrl.normalizedCoolDown;
+                    aiWeapon.normalizedDamage = cannonCtrl.normalizedDamage;
+                    aiWeapon.normalizedLife = cannonCtrl.normalizedLife;
+                    aiWeapon.state = AIWeapon.WeaponStates.FireFirstToShips;
+                    aiWeapon.shotGO = cannonCtrl.shotGO;
                 }
             }
             GameObject shieldFx = (GameObject)Instantiate((GameObject)Resources.Load("Shields/ShieldFX", typeof(GameObject)));
@@ -796,14 +796,14 @@ public class GameSetup : MonoBehaviour
                             break;
                         case Structures.GameMode.TeamDeathMatch:
                             List<int> aliveShipIndexes = new List<int>();
-                            int aliveShipIndex1 = 0;
-                            int aliveShipIndex2 = 0;
+                            int team1AliveCount = 0;
+                            int team2AliveCount = 0;
                             foreach (int p in Registry.tournament.team1)
                             {
                                 if (Registry.tournament.playerMatchStats[p - 1].lifeLeft > 0 ||
                                         (GameObject.Find("PlayerShip0" + p) != null && GameObject.Find("PlayerShip0" + p).activeInHierarchy && GameObject.Find("PlayerShip0" + p).GetComponent<PlayerInputCtrl>().life > 0))
                                 {
-                                    aliveShipIndex1++;
+                                    team1AliveCount++;
                                     aliveShipIndexes.Add(p - 1);
                                 }
                             }
@@ -812,18 +812,18 @@ public class GameSetup : MonoBehaviour
                                 if (Registry.tournament.playerMatchStats[p - 1].lifeLeft > 0 ||
                                         (GameObject.Find("PlayerShip0" + p) != null && GameObject.Find("PlayerShip0" + p).activeInHierarchy && GameObject.Find("PlayerShip0" + p).GetComponent<PlayerInputCtrl>().life > 0))
                                 {
-                                    aliveShipIndex2++;
+                                    team2AliveCount++;
                                     aliveShipIndexes.Add(p - 1);
                                 }
                             }
                             if (Registry.tournament.winType == Structures.WinType.Gladiator && Registry.tournament.matchs == 0)
                             {
-                                aliveShipIndex1 = -1;
-                                aliveShipIndex2 = -1;
+                                team1AliveCount = -1;
+                                team2AliveCount = -1;
                             }
 
 
-                            if (aliveShipIndex1 == 0 || aliveShipIndex2 == 0)
+                            if (team1AliveCount == 0 || team2AliveCount == 0)
                             {
                                 gameOver = true;
                                 if (Registry.tournament.winType == Structures.WinType.Gladiator)
@@ -849,7 +849,7 @@ public class GameSetup : MonoBehaviour
                                 if (Registry.tournament.finalMatch && Registry.tournament.winType != Structures.WinType.Gladiator)
                                 {
                                     winnerPopup.gameObject.SetActive(true);
-                                    winnerPopup.ShowTeam(aliveShipIndex2 == 0 ? Structures.TeamEnum.Orange : Structures.TeamEnum.Blue);
+                                    winnerPopup.ShowTeam(team2AliveCount == 0 ? Structures.TeamEnum.Orange : Structures.TeamEnum.Blue);
                                 }
                                 else
                                 {
@@ -862,7 +862,7 @@ public class GameSetup : MonoBehaviour
                                 }
                                 Invoke("GotoMainMenu", 6f);
                             }
-                            else if(aliveShipIndex1 == 1 || aliveShipIndex2 == 1)
+                            else if(team1AliveCount == 1 || team2AliveCount == 1)
                             {
                                 alienRushCountActive = true;
                                 SoundUtils.PlayMusic("lowLife");

@@ -38,9 +38,9 @@ public class GuidedBulletCtrl : MonoBehaviour
 			rigidBody2D.AddForce(new Vector2(bulletCtrl.owner.player.GetAxis(GamePadAction.Gameplay.Axis.AimHorizontal) * Time.deltaTime, bulletCtrl.owner.player.GetAxis(GamePadAction.Gameplay.Axis.AimVertical) * Time.deltaTime) * acceleration);
 		}
 
-		Vector3 currentPosition = lastPosition - transform.position;
-		if (currentPosition.magnitude > Registry.gameStickDeadZone) {
-			bulletAngle = (Mathf.Atan2(currentPosition.y, currentPosition.x) + Mathf.PI / 2f) * Mathf.Rad2Deg;
+		Vector3 displacement = lastPosition - transform.position;
+		if (displacement.magnitude > Registry.gameStickDeadZone) {
+			bulletAngle = (Mathf.Atan2(displacement.y, displacement.x) + Mathf.PI / 2f) * Mathf.Rad2Deg;
 			transform.rotation = Quaternion.Euler(0, 0, bulletAngle);
 		}
 		

@@ -6,22 +6,22 @@ public static class LocalizationDataLoader  {
 	// carrega LangDB.xml
 	public static void LoadLocalizationData() {
 		
-		string text = "Language/LangDB.xml";
+		string path = "Language/LangDB.xml";
 
 		XMLParser parser = new XMLParser();
-		XMLNode data = parser.Parse(DownloadedData.Instance.GetFile(text).ReadToEnd());
+		XMLNode data = parser.Parse(DownloadedData.Instance.GetFile(path).ReadToEnd());
 		
 		Registry.localizationDB = new Dictionary<string, Dictionary<string, string>>();
 		if (data.GetNodeList("Localization>0>Key") != null) {
 			foreach (XMLNode node in data.GetNodeList("Localization>0>Key")) {
 
-				Dictionary<string, string> temp = new Dictionary<string, string>();	
+				Dictionary<string, string> translations = new Dictionary<string, string>();	
 				if (node.GetNodeList("Loc") != null) {
-					foreach (XMLNode node2 in node.GetNodeList("Loc")) {
-						temp.Add(node2.GetValue("@name"), node2.GetValue("_text"));
+					foreach (XMLNode locNode in node.GetNodeList("Loc")) {
+						translations.Add(locNode.GetValue("@name"), locNode.GetValue("_text"));
 					}
 				}
-				Registry.localizationDB.Add(node.GetValue("@name"), temp);
+				Registry.localizationDB.Add(node.GetValue("@name"), translations);
 			}
 		}
 	}

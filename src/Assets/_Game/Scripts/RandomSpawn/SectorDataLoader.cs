@@ -10,10 +10,10 @@ public class SectorDataLoader : MonoBehaviour {
 	private static XMLNode data;
 	
 	private static void LoadXml(Structures.LocationEnum location, Structures.SectorEnum sector) {
-		string text = string.Format("SectorData/{0}_{1}.xml", location, (int) sector);
+		string path = string.Format("SectorData/{0}_{1}.xml", location, (int) sector);
 
 		XMLParser parser = new XMLParser();
-		data = parser.Parse(DownloadedData.Instance.GetFile(text).ReadToEnd());
+		data = parser.Parse(DownloadedData.Instance.GetFile(path).ReadToEnd());
 	}
 	
 	public static SectorSettings LoadSetting(Structures.LocationEnum location, Structures.SectorEnum sector) {
@@ -21,8 +21,8 @@ public class SectorDataLoader : MonoBehaviour {
 		LoadXml(location, sector);
 		
 		return new SectorSettings {
-			mapSize = (Structures.MapSizeEnum) (int) Enum.Parse(typeof(Structures.MapSizeEnum), data.GetValue("Settings>0>MapSize>0>_text")),
-			difficulty = (Structures.DifficultyEnum) (int) Enum.Parse(typeof(Structures.DifficultyEnum), data.GetValue("Settings>0>Difficulty>0>_text")),
+			mapSize = (Structures.MapSizeEnum) Enum.Parse(typeof(Structures.MapSizeEnum), data.GetValue("Settings>0>MapSize>0>_text")),
+			difficulty = (Structures.DifficultyEnum) Enum.Parse(typeof(Structures.DifficultyEnum), data.GetValue("Settings>0>Difficulty>0>_text")),
 			ambientColor = new Color( float.Parse(data.GetValue("Settings>0>AmbientColor>0>_text").Split('|')[0], CultureInfo.InvariantCulture) / 255, float.Parse(data.GetValue("Settings>0>AmbientColor>0>_text").Split('|')[1], CultureInfo.InvariantCulture) / 255, float.Parse(data.GetValue("Settings>0>AmbientColor>0>_text").Split('|')[2], CultureInfo.InvariantCulture) / 255),
 			backColor = new Color( float.Parse(data.GetValue("Settings>0>BackColor>0>_text").Split('|')[0], CultureInfo.InvariantCulture) / 255, float.Parse(data.GetValue("Settings>0>BackColor>0>_text").Split('|')[1], CultureInfo.InvariantCulture) / 255, float.Parse(data.GetValue("Settings>0>BackColor>0>_text").Split('|')[2], CultureInfo.InvariantCulture) / 255)
 		};
@@ -42,7 +42,7 @@ public class SectorDataLoader : MonoBehaviour {
 				newObj.isCosmetic = true;
 				newObj.minNumElements = int.Parse (node.GetValue("min>0>_text"));
 				newObj.maxNumElements = int.Parse (node.GetValue("max>0>_text"));
-				newObj.positionType = (PositionTypeEnum) (int) Enum.Parse(typeof(PositionTypeEnum), node.GetValue("positionType>0>_text"));
+				newObj.positionType = (PositionTypeEnum) Enum.Parse(typeof(PositionTypeEnum), node.GetValue("positionType>0>_text"));
 				if (node.GetNodeList("rotation") != null) {
 					newObj.customRotation = float.Parse (node.GetValue("rotation>0>_text"), CultureInfo.InvariantCulture);
 				}
@@ -93,7 +93,7 @@ public class SectorDataLoader : MonoBehaviour {
 				newObj.prefab = (GameObject) Resources.Load(node.GetValue("@path"), typeof(GameObject));
 				newObj.minNumElements = int.Parse (node.GetValue("min>0>_text"));
 				newObj.maxNumElements = int.Parse (node.GetValue("max>0>_text"));
-				newObj.positionType = (PositionTypeEnum) (int) Enum.Parse(typeof(PositionTypeEnum), node.GetValue("positionType>0>_text"));
+				newObj.positionType = (PositionTypeEnum) Enum.Parse(typeof(PositionTypeEnum), node.GetValue("positionType>0>_text"));
 				if (node.GetNodeList("isUnique") != null) {
 					newObj.isUnique = bool.Parse (node.GetValue("isUnique>0>_text"));
 				}
@@ -139,7 +139,7 @@ public class SectorDataLoader : MonoBehaviour {
 				newObj.minRespawnTime = int.Parse (node.GetValue("minRespawnTime>0>_text"));
 				newObj.maxRespawnTime = int.Parse (node.GetValue("maxRespawnTime>0>_text"));
 				newObj.justOne = bool.Parse (node.GetValue("justOne>0>_text"));
-				newObj.positionType = (PositionTypeEnum) (int) Enum.Parse(typeof(PositionTypeEnum), node.GetValue("positionType>0>_text"));
+				newObj.positionType = (PositionTypeEnum) Enum.Parse(typeof(PositionTypeEnum), node.GetValue("positionType>0>_text"));
 				if (node.GetNodeList("isUnique") != null) {
 					newObj.isUnique = bool.Parse (node.GetValue("isUnique>0>_text"));
 				}

@@ -176,15 +176,15 @@ public class SelectionSceneCtrl : MonoBehaviour
 
     IEnumerator RandomShip(int playerIndex)
     {
-        int num = 10;
+        int rollCount = 10;
         float time = 0.1f;
-        int currentNum = 0;
+        int currentRoll = 0;
 
-        while (currentNum < num)
+        while (currentRoll < rollCount)
         {
             yield return new WaitForSeconds(time);
             panels[playerIndex].ChangeShip(Structures.GetRandomAvailableHull());
-            currentNum++;
+            currentRoll++;
         }
 
         SoundUtils.PlayVoice(panels[playerIndex].shipType.ToString());
@@ -200,15 +200,15 @@ public class SelectionSceneCtrl : MonoBehaviour
 
     IEnumerator RandomCannon(int playerIndex)
     {
-        int num = 10;
+        int rollCount = 10;
         float time = 0.1f;
-        int currentNum = 0;
+        int currentRoll = 0;
 
-        while (currentNum < num)
+        while (currentRoll < rollCount)
         {
             yield return new WaitForSeconds(time);
             panels[playerIndex].ChangeCannon(Structures.GetRandomAvailableCannon());
-            currentNum++;
+            currentRoll++;
         }
 
         SoundUtils.PlayVoice(panels[playerIndex].cannonType.ToString());

@@ -242,7 +242,7 @@ public class GameScoreSceneCtrl : MonoBehaviour
                     );
 
                     bool drawGame = false;
-                    List<int> winnerIndexes = new List<int>();
+                    List<int> excludedIndexes = new List<int>();
                     for (int i=0; i<podium.Count; i++) {
                         if (i==0) {
                             panels[podium[i].playerIndex].ShowWinner(PilotAvatarManager.Expression.win);
@@ -254,7 +254,7 @@ public class GameScoreSceneCtrl : MonoBehaviour
                                         panels[podium[i].playerIndex].ShowWinner(PilotAvatarManager.Expression.win);
                                     } else {
                                         panels[podium[i].playerIndex].ShowWinner(PilotAvatarManager.Expression.lose);
-                                        winnerIndexes.Add(podium[i].playerIndex);
+                                        excludedIndexes.Add(podium[i].playerIndex);
                                     }
                                 }
                                 break;
@@ -264,7 +264,7 @@ public class GameScoreSceneCtrl : MonoBehaviour
                                         panels[podium[i].playerIndex].ShowWinner(PilotAvatarManager.Expression.win);
                                     } else {
                                         panels[podium[i].playerIndex].ShowWinner(i == 1 ? PilotAvatarManager.Expression.neutro : PilotAvatarManager.Expression.lose);
-                                        winnerIndexes.Add(podium[i].playerIndex);
+                                        excludedIndexes.Add(podium[i].playerIndex);
                                     }
                                 }
                                 break;
@@ -274,7 +274,7 @@ public class GameScoreSceneCtrl : MonoBehaviour
                                         panels[podium[i].playerIndex].ShowWinner(PilotAvatarManager.Expression.win);
                                     } else {
                                         panels[podium[i].playerIndex].ShowWinner(i == 1 ? PilotAvatarManager.Expression.sad : i == 2 ? PilotAvatarManager.Expression.neutro : PilotAvatarManager.Expression.lose);
-                                        winnerIndexes.Add(podium[i].playerIndex);
+                                        excludedIndexes.Add(podium[i].playerIndex);
                                     }
                                 }
                                 break;
@@ -289,7 +289,7 @@ public class GameScoreSceneCtrl : MonoBehaviour
 
                     if (drawGame) {
                         drawGamePop.gameObject.SetActive(true);
-                        drawGamePop.exclusedPlayers = winnerIndexes;
+                        drawGamePop.exclusedPlayers = excludedIndexes;
                         drawGamePop.Show();
                         state = GameScoreStatus.ShowDraw;
                     } else {

@@ -190,16 +190,16 @@ public static class GameUtils
 	}
 
 	/// <summary>
-	/// Throws num random pieces of debris around origin, with origin's velocity.
+	/// Throws count random pieces of debris around origin, with origin's velocity.
 	/// </summary>
-	public static void SpawnDebris(Transform origin, int num, List<GameObject> debris, float positionOffset, bool bypassOverlapCheck)
+	public static void SpawnDebris(Transform origin, int count, List<GameObject> debris, float positionOffset, bool bypassOverlapCheck)
 	{
 		if (debris == null || debris.Count == 0)
 		{
 			return;
 		}
 		Rigidbody2D originBody = origin.GetComponent<Rigidbody2D>();
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < count; i++)
 		{
 			Vector2 offset = Vector2.zero;
 			Vector3 position = origin.position;

@@ -260,33 +260,33 @@ public class MapCtrl : MonoBehaviour
 
 	IEnumerator RandomLocation()
 	{
-		int num = 10;
+		int rollCount = 10;
 		float time = 0.1f;
-		int currentNum = 0;
+		int currentRoll = 0;
 
-		while (currentNum < num){
+		while (currentRoll < rollCount){
 			yield return new WaitForSeconds(time);
 
 			SoundUtils.PlaySound("gui/click1", false);
 			SelectLocation(GetRandomLocation());
 
-			currentNum++;
+			currentRoll++;
 		}
 
 		SoundUtils.PlayVoice(currentLocation.ToString());
 		sectorDetails.SetActive(true);
 		ShowSectorWin();
 
-		currentNum = 0;
+		currentRoll = 0;
 		
-		while (currentNum < num)
+		while (currentRoll < rollCount)
 		{
 			yield return new WaitForSeconds(time);
 			
 			SoundUtils.PlaySound("gui/click1", false);
 			SelectSector(currentSector.RandomElement());
 			
-			currentNum++;
+			currentRoll++;
 		}
 		
 		phase = PhaseEnum.Ready;

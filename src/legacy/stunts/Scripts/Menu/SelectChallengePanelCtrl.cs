@@ -172,9 +172,9 @@ public class SelectChallengePanelCtrl : MonoBehaviour
 
     void IntroAnimationDidFinish()
     {
-        var tmp = this.selectedIndex;
+        var indexToSelect = this.selectedIndex;
         this.selectedIndex = -1;
-        SelectEntry(tmp);
+        SelectEntry(indexToSelect);
         this.menuInput.Enable();
         SoundUtils.PlayVoice("Challenge");
         Trophies.Instance.StopDeferringTrophies();
